@@ -35,7 +35,7 @@ namespace Planetbase
 								closestResource != null && (closestResource.getPosition() - character.getPosition()).sqrMagnitude < 4.0f)
 							{
 								// Walk aside before eating to make some space for others
-								Target target = new Target(NavigationGraph.getInterior().findNearestNode(character.getPosition() + character.getDirection() * 10.0f, Location.Interior).getPosition(), Location.Interior);
+								Target target = new Target(NavigationGraph.getInterior().findNearestNode(character.getPosition() + character.getDirection() * 10.0f).getPosition(), Location.Interior);
 								// The walk heads for the interior node nearest a point 10 units
 								// ahead along the character's facing.
 								character.startWalking(target);

@@ -5,7 +5,7 @@
 namespace Planetbase
 {
 	// Go get any resource to consume to restore a status indicator
-	public class AiRuleGoGetResourceToConsume<T> : AiRule
+	public class AiRuleGoGetResourceToConsume<T> : AiRule where T : ResourceType
 	{
 		public AiRuleGoGetResourceToConsume(CharacterIndicator indicator, IndicatorLevel levelThreshold)
 		{

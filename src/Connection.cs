@@ -551,7 +551,7 @@ namespace Planetbase
 			{
 				for (int i = 0; i < mNavigationNodes.Count; i++)
 				{
-					NavigationGraph.getInterior().removeMode(mNavigationNodes[i]);
+					NavigationGraph.getInterior().removeNode(mNavigationNodes[i]);
 				}
 			}
 

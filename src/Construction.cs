@@ -8,6 +8,12 @@ namespace Planetbase
 	public abstract class Construction : Buildable
 	{
 		public const float MessageTimeThreshold = 60; // Time factor that has to pass before giving out certain messages to prevent early warnings
+		// Module type flags tested through hasFlag (Module.Flag resolves here too)
+		public static class Flag
+		{
+			public const int Mining = 2;
+			public const int Storage = 8;
+		}
 		//
 		protected GameObject mObject;
 		protected GameObject mModel;

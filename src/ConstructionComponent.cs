@@ -11,6 +11,12 @@ namespace Planetbase
 {
     public class ConstructionComponent : Buildable
     {
+        // Component type flags tested through hasFlag, the same values as ComponentFlags
+        public static class Flag
+        {
+            public const int Healing = ComponentFlags.Heal;
+        }
+
         private ConstructionComponent(Construction construction)
         {
             mParentConstruction = construction;

@@ -12,6 +12,12 @@ public class Message
     public const int FlagImportant = 1 << 2;
     public const int FlagHint = 1 << 3;
 
+    public enum Importance
+    {
+        Low = FlagWarning,
+        High = FlagWarning | FlagImportant
+    }
+
     private Vector3 mTargetPosition = Vector3.zero;
     private Texture2D mIcon;
     private Selectable mTargetSelectable;
@@ -72,6 +78,10 @@ public class Message
         mIcon = icon;
         mFlags = flags;
         init();
+    }
+
+    public Message(string description, Texture2D icon, Importance importance) : this(description, icon, (int)importance)
+    {
     }
 
     public Message(string description, Texture2D icon, GuiDefinitions.Callback callback, object parameter, int flags = 0)

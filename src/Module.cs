@@ -13,6 +13,9 @@ namespace Planetbase
         public const float FoundationSize = 2.0f; ///< Flattening in addition to the module area
         public const float FlattenSize = 1.5f; ///< Flattening in addition to the module radius
         protected const float MinSeparation = 9.0f; ///< Minumum distance between modules
+        public const int FlagLight = 1; ///< Dome light at night.
+        public const int FlagControlPanel = 131072; ///< Works only with a built interior link.
+        public const int FlagOperationspace = 262144; ///< Needs an operator component.
 
         /// <summary>These are the allowed sizes for a module.</summary>
         public static readonly float[] ValidSizes = new float[] { 7.5f, 10, 12.5f, 15, 17.5f };
@@ -585,7 +588,7 @@ namespace Planetbase
         {
             if (hasFlag(524288) && mObjectMobile != null)
             {
-                bool isOperational = (isOperational() && !isUnoperated());
+                bool isOperational = (this.isOperational() && !isUnoperated());
                 if (isOperational)
                 {
                     // If animation exists check that it is not playing.
@@ -1318,7 +1321,7 @@ namespace Planetbase
             {
                 foreach (NavigationNode node in mNavigationNodes)
                 {
-                    NavigationGraph.getInstance(getLocation()).removeMode(node);
+                    NavigationGraph.getInstance(getLocation()).removeNode(node);
                 }
             }
 

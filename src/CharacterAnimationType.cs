@@ -1,0 +1,15 @@
+/*
+ * The animation clips a character can play; an Interaction asks for them through CharacterAnimation.
+ */
+namespace Planetbase
+{
+	public enum CharacterAnimationType
+	{
+		Walk,
+		Build,
+		EatFloor,
+		Heal,
+		WorkRepair,
+		BeingRepaired
+	}
+}

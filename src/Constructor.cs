@@ -1,0 +1,15 @@
+/*
+ * The constructor bot: builds and repairs constructions with sparks.
+ */
+namespace Planetbase
+{
+	public class Constructor : Specialization
+	{
+		public Constructor()
+		{
+			mName = StringList.get("constructor");
+			mFlags = 10;
+			mValue = 300;
+		}
+	}
+}

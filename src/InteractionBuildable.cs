@@ -1,0 +1,9 @@
+/*
+ * Base of the interactions whose selectable is a Buildable: building it and repairing it.
+ */
+namespace Planetbase
+{
+	public abstract class InteractionBuildable : Interaction
+	{
+	}
+}

@@ -1,0 +1,11 @@
+/*
+ * The category a trade good is offered under by merchants.
+ */
+namespace Planetbase
+{
+	public enum MerchantCategory
+	{
+		Industrial,
+		Electronics
+	}
+}

@@ -1,0 +1,33 @@
+/*
+ * The result of a path search, filled in over several frames: its status and the nodes from start
+ * to end.
+ */
+using System.Collections.Generic;
+
+namespace Planetbase
+{
+	public class NavigationPath
+	{
+		public enum Status
+		{
+			Processing,
+			Ready,
+			Blocked,
+			Failed
+		}
+
+		private Status mStatus;
+		private List<NavigationNode> mNodes = new List<NavigationNode>();
+
+		public void setStatus(Status status)
+		{
+			mStatus = status;
+		}
+
+		// The search walks back from the end, so each node goes in front
+		public void addNodeFront(NavigationNode node)
+		{
+			mNodes.Insert(0, node);
+		}
+	}
+}

@@ -1,0 +1,66 @@
+/*
+ * Where a character walks to and what it acts on when it gets there: a bare point in a location, or
+ * a selectable with an optional stand point and facing, an arrival radius and flags.
+ */
+using UnityEngine;
+
+namespace Planetbase
+{
+	public class Target
+	{
+		private Selectable mSelectable;
+		private Vector3 mPosition;
+		private Quaternion mRotation = Quaternion.identity;
+		private Location mLocation;
+		private float mRadius;
+		private int mFlags;
+
+		public Target(Vector3 position, Location location)
+		{
+			mPosition = position;
+			mLocation = location;
+		}
+
+		public Target(Selectable selectable)
+		{
+			mSelectable = selectable;
+			mPosition = selectable.getPosition();
+			mLocation = selectable.getLocation();
+		}
+
+		public Target(Selectable selectable, Vector3 position)
+		{
+			mSelectable = selectable;
+			mPosition = position;
+			mLocation = selectable.getLocation();
+		}
+
+		public Target(Selectable selectable, Vector3 position, Quaternion rotation)
+		{
+			mSelectable = selectable;
+			mPosition = position;
+			mRotation = rotation;
+			mLocation = selectable.getLocation();
+		}
+
+		public Selectable getSelectable()
+		{
+			return mSelectable;
+		}
+
+		public void setPosition(Vector3 position)
+		{
+			mPosition = position;
+		}
+
+		public void setRadius(float radius)
+		{
+			mRadius = radius;
+		}
+
+		public void setFlag(int flag)
+		{
+			mFlags |= flag;
+		}
+	}
+}

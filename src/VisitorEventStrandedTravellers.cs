@@ -1,0 +1,9 @@
+/*
+ * Visitor event: Stranded travellers ask to stay a while.
+ */
+namespace Planetbase
+{
+	public class VisitorEventStrandedTravellers : VisitorEventType
+	{
+	}
+}

@@ -1,0 +1,66 @@
+/* Stand-in for the game engine: keyboard and mouse state for the current frame (Input), fed by the player through EngineHost.
+   Mouse position is in screen pixels with the origin bottom-left. */
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public static class Input
+	{
+		internal static Vector3 sMousePosition;
+		internal static Vector3 sLastMousePosition;
+		internal static Vector3 sMouseDelta;
+		internal static HashSet<int> sMouseHeld = new HashSet<int>();
+		internal static HashSet<int> sMouseDown = new HashSet<int>();
+		internal static HashSet<int> sMouseUp = new HashSet<int>();
+		internal static Dictionary<int, Vector3> sMouseDownPosition = new Dictionary<int, Vector3>();
+		internal static HashSet<KeyCode> sKeysHeld = new HashSet<KeyCode>();
+		internal static HashSet<KeyCode> sKeysDown = new HashSet<KeyCode>();
+		internal static HashSet<KeyCode> sKeysUp = new HashSet<KeyCode>();
+		internal static Dictionary<string, float> sAxes = new Dictionary<string, float>();
+
+		public static Vector3 mousePosition { get { return sMousePosition; } }
+		public static bool anyKey { get { return sKeysHeld.Count > 0 || sMouseHeld.Count > 0; } }
+		public static bool anyKeyDown { get { return sKeysDown.Count > 0 || sMouseDown.Count > 0; } }
+
+		public static bool GetKey(KeyCode key) { return sKeysHeld.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return sKeysDown.Contains(key); }
+		public static bool GetKeyUp(KeyCode key) { return sKeysUp.Contains(key); }
+		public static bool GetMouseButton(int button) { return sMouseHeld.Contains(button); }
+		public static bool GetMouseButtonDown(int button) { return sMouseDown.Contains(button); }
+		public static bool GetMouseButtonUp(int button) { return sMouseUp.Contains(button); }
+
+		// "Mouse X"/"Mouse Y" follow the mouse movement of this frame; other axes are what the host set (0 by default).
+		public static float GetAxis(string axisName)
+		{
+			if (axisName == "Mouse X")
+			{
+				return sMouseDelta.x * 0.1f;
+			}
+			if (axisName == "Mouse Y")
+			{
+				return sMouseDelta.y * 0.1f;
+			}
+			float value;
+			return sAxes.TryGetValue(axisName, out value) ? value : 0f;
+		}
+
+		public static float GetAxisRaw(string axisName)
+		{
+			return GetAxis(axisName);
+		}
+
+		internal static void beginFrame()
+		{
+			sMouseDelta = sMousePosition - sLastMousePosition;
+			sLastMousePosition = sMousePosition;
+		}
+
+		internal static void endFrame()
+		{
+			sMouseDown.Clear();
+			sMouseUp.Clear();
+			sKeysDown.Clear();
+			sKeysUp.Clear();
+		}
+	}
+}

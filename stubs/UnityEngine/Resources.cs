@@ -1,0 +1,119 @@
+/* Stand-in for the game engine: asset loading (Resources). A file under the Resources folder beside the running
+   program (its name without extension = the path) loads as a TextAsset; anything else answers a blank placeholder
+   named after the path: an empty GameObject (prefabs, models), a small blank Texture2D, a silent AudioClip, an empty
+   Material/Mesh/Font. Loading the same path and type again answers the same object. */
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		private static Dictionary<string, Object> sCache = new Dictionary<string, Object>();
+
+		public static Object Load(string path)
+		{
+			return Load(path, guessType(path));
+		}
+
+		public static T Load<T>(string path) where T : Object
+		{
+			return Load(path, typeof(T)) as T;
+		}
+
+		public static Object Load(string path, Type type)
+		{
+			string key = type.FullName + ":" + path;
+			Object asset;
+			if (!sCache.TryGetValue(key, out asset) || asset == null)
+			{
+				asset = create(path, type);
+				sCache[key] = asset;
+			}
+			return asset;
+		}
+
+		private static Object create(string path, Type type)
+		{
+			string name = Path.GetFileName(path);
+			string file = findFile(path);
+			if (file != null && type.IsAssignableFrom(typeof(TextAsset)))
+			{
+				TextAsset text = new TextAsset(File.ReadAllBytes(file));
+				text.name = name;
+				return text;
+			}
+			Object asset = null;
+			if (type == typeof(GameObject) || type == typeof(Object))
+			{
+				asset = new GameObject(name, true);
+			}
+			else if (type == typeof(Texture2D) || type == typeof(Texture))
+			{
+				asset = new Texture2D(16, 16);
+			}
+			else if (type == typeof(AudioClip))
+			{
+				asset = new AudioClip();
+			}
+			else if (type == typeof(Material))
+			{
+				asset = new Material((Shader)null);
+			}
+			else if (type == typeof(Mesh))
+			{
+				asset = new Mesh();
+			}
+			else if (type == typeof(Font))
+			{
+				asset = new Font();
+			}
+			if (asset != null)
+			{
+				asset.name = name;
+			}
+			return asset;
+		}
+
+		private static string findFile(string path)
+		{
+			string dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path) ?? "");
+			if (!Directory.Exists(dir))
+			{
+				return null;
+			}
+			foreach (string file in Directory.GetFiles(dir))
+			{
+				if (Path.GetFileNameWithoutExtension(file) == Path.GetFileName(path))
+				{
+					return file;
+				}
+			}
+			return null;
+		}
+
+		// An untyped load: a file found is text; otherwise the folder names hint at the kind of art, else a prefab.
+		private static Type guessType(string path)
+		{
+			string p = path.ToLowerInvariant();
+			if (findFile(path) != null)
+			{
+				return typeof(TextAsset);
+			}
+			if (p.Contains("texture") || p.Contains("icon") || p.StartsWith("terrain/"))
+			{
+				return typeof(Texture2D);
+			}
+			if (p.Contains("sound") || p.Contains("audio") || p.Contains("music"))
+			{
+				return typeof(AudioClip);
+			}
+			if (p.Contains("material"))
+			{
+				return typeof(Material);
+			}
+			return typeof(GameObject);
+		}
+	}
+}
