@@ -26,7 +26,16 @@ namespace Planetbase
 		// the target's. Returns false when no walk could be started.
 		protected bool goTarget(Character character, Target target, Selectable indirectTarget = null, Location location = Location.Unknown)
 		{
-			throw new System.NotImplementedException("colonists");
+			if (location != Location.Unknown)
+			{
+				target.setLocation(location);
+			}
+			if (!character.startWalking(target))
+			{
+				return false;
+			}
+			character.setIndirectTarget(indirectTarget);
+			return true;
 		}
 
 		protected bool goTarget(Character character, Selectable selectable, Selectable indirectTarget = null, Location location = Location.Unknown)
@@ -37,51 +46,73 @@ namespace Planetbase
 		// Goes for the nearest free resource of that type, for the indirect target
 		protected bool goGetResource(Character character, ResourceType resourceType, Selectable indirectTarget = null)
 		{
-			throw new System.NotImplementedException("colonists");
+			Resource resource = Resource.findFree(character, resourceType);
+			return resource != null && goTarget(character, resource, indirectTarget);
 		}
 
 		protected bool goToNearestAirlock(Character character)
 		{
-			throw new System.NotImplementedException("colonists");
+			Module airlock = Module.findClosestAirlock(character, character.getPosition());
+			return airlock != null && goTarget(character, airlock);
 		}
 
-		// Goes out through the airlock that best leads to the destination, which is the next target
+		// Goes out through the airlock that best leads to the destination, which is the next target:
+		// the walk crosses the airlock nearest to it
 		protected bool goToBestAirlock(Character character, Module destination)
 		{
-			throw new System.NotImplementedException("colonists");
+			return goTarget(character, destination);
 		}
 
-		// May take normal work
+		// May take normal work: fit, empty-handed and not on alert duty
 		protected bool canWork(Character character)
 		{
-			throw new System.NotImplementedException("colonists");
+			return character.isFitForWork() && !character.isLoaded() && !Singleton<SecurityManager>.getInstance().isSpecializationOnAlert(character.getSpecialization());
 		}
 
 		// May take critical work: construction materials, transformer fuel, emergency food
 		protected bool canBuild(Character character)
 		{
-			throw new System.NotImplementedException("colonists");
+			return character.isFitForCriticalWork() && !character.isLoaded();
 		}
 
+		// Workers and bots carry; those who restore, fight or keep the food going stay at their trade
 		protected bool hasCarryPriority(Character character)
 		{
-			throw new System.NotImplementedException("colonists");
+			return !character.hasFlag(4 | 32 | 512);
 		}
 
+		// Builders and those who weld (repairers)
 		protected bool hasBuildPriority(Character character)
 		{
-			throw new System.NotImplementedException("colonists");
+			return character.hasFlag(Character.Flag.Build | Character.Flag.UsesSparks);
 		}
 
+		// Miners
 		protected bool hasMinePriority(Character character)
 		{
-			throw new System.NotImplementedException("colonists");
+			return character.hasFlag(1);
 		}
 
 		// The nearest damaged buildable this character repairs, can reach and survive at
+		// (an extremely damaged interior construction first)
 		protected Buildable findBuildableToRepair(Character character)
 		{
-			throw new System.NotImplementedException("maintenance");
+			Specialization specialization = character.getSpecialization();
+			Construction urgent = Construction.findExtremelyDamagedInterior(character);
+			if (urgent != null && urgent.isDamaged(specialization))
+			{
+				return urgent;
+			}
+			Buildable nearest = null;
+			foreach (Buildable buildable in new Buildable[] { Construction.findDamaged(character, specialization), ConstructionComponent.findDamaged(character, specialization) })
+			{
+				if (buildable != null && (buildable.getBuildLocation() != Location.Exterior || buildable.isSurvivable(character)) &&
+					(nearest == null || (buildable.getPosition() - character.getPosition()).sqrMagnitude < (nearest.getPosition() - character.getPosition()).sqrMagnitude))
+				{
+					nearest = buildable;
+				}
+			}
+			return nearest;
 		}
 	}
 }

@@ -19,6 +19,9 @@ namespace Planetbase
 				new AiRuleGoConsumeResource(),
 				new AiRuleGoGetResourceToConsume<Meal>(CharacterIndicator.Nutrition, IndicatorLevel.Low),
 				new AiRuleGoGetHealing(),
+				new AiRuleGoRestoreStatus(CharacterIndicator.Hydration, IndicatorLevel.Low),
+				new AiRuleGoRestoreStatus(CharacterIndicator.Sleep, IndicatorLevel.Low),
+				new AiRuleGoRestoreStatus(CharacterIndicator.Morale, IndicatorLevel.Low),
 				new AiRuleGoDeliverConstructionMaterials(),
 				new AiRuleGoFillTransformers(),
 				new AiRuleGoTradeLoadedResources(),
@@ -29,6 +32,7 @@ namespace Planetbase
 				new AiRuleGoRepair(),
 				new AiRuleGoOperate(AiRule.Priority.HighPriorityOnly),
 				new AiRuleGoMine(AiRule.Priority.HighPriorityOnly),
+				new AiRuleGoBuild(),
 				new AiRuleGoGetConstructionMaterials(),
 				new AiRuleGoLoadResourcesForTransformers(),
 				new AiRuleGoOperate(AiRule.Priority.Normal),
@@ -40,10 +44,12 @@ namespace Planetbase
 			},
 			new AiTargetRule[]
 			{
+				new AiRuleAttack(),
 				new AiRuleDropConstructionMaterials(),
 				new AiRuleEmbedResource(),
 				new AiRuleConsumeResource(),
 				new AiRuleStoreResource(),
+				new AiRuleTradeResource(),
 				new AiRuleLoadResource(),
 				new AiRuleBuild(),
 				new AiRuleRepair(),
@@ -65,6 +71,7 @@ namespace Planetbase
 				new AiRuleGoTradeLoadedResources(),
 				new AiRuleGoStoreLoadedResources(),
 				new AiRuleGoRepair(),
+				new AiRuleGoBuild(),
 				new AiRuleGoGetConstructionMaterials(),
 				new AiRuleGoLoadResourcesForTransformers(),
 				new AiRuleGoLoadResourcesToTrade(),
@@ -77,6 +84,7 @@ namespace Planetbase
 				new AiRuleDropConstructionMaterials(),
 				new AiRuleEmbedResource(),
 				new AiRuleStoreResource(),
+				new AiRuleTradeResource(),
 				new AiRuleLoadResource(),
 				new AiRuleBuild(),
 				new AiRuleRepair()
@@ -89,11 +97,14 @@ namespace Planetbase
 				new AiRuleGoConsumeResource(),
 				new AiRuleGoGetResourceToConsume<Meal>(CharacterIndicator.Nutrition, IndicatorLevel.Low),
 				new AiRuleGoGetHealing(),
+				new AiRuleGoRestoreStatus(CharacterIndicator.Hydration, IndicatorLevel.Low),
+				new AiRuleGoRestoreStatus(CharacterIndicator.Morale, IndicatorLevel.Low),
 				new AiRuleGoBackToShip(),
 				new AiRuleGetOutOfTheWay()
 			},
 			new AiTargetRule[]
 			{
+				new AiRuleBoardShip(),
 				new AiRuleConsumeResource(),
 				new AiRuleLoadResource(),
 				new AiRuleGetHealing(),
@@ -109,7 +120,7 @@ namespace Planetbase
 				new AiRuleGoAttackColonist(),
 				new AiRuleGoBackToShip()
 			},
-			new AiTargetRule[0]);
+			new AiTargetRule[] { new AiRuleAttack(), new AiRuleBoardShip() });
 
 		private AiRule[] mRules;
 		private AiTargetRule[] mTargetRules;
@@ -123,13 +134,27 @@ namespace Planetbase
 		// Tries the go-rules in order; true when one acted
 		public bool update(Character character)
 		{
-			throw new System.NotImplementedException("colonists");
+			foreach (AiRule rule in mRules)
+			{
+				if (rule.update(character))
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 
 		// Tries the target rules in order on arrival; true when one acted
 		public bool updateTarget(Character character)
 		{
-			throw new System.NotImplementedException("colonists");
+			foreach (AiTargetRule rule in mTargetRules)
+			{
+				if (rule.update(character))
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 	}
 }

@@ -1,10 +1,20 @@
 /*
  * A robot of the colony (carrier, constructor): it needs no air, and engineers repair it with spares.
  */
+using UnityEngine;
+
 namespace Planetbase
 {
 	public class Bot : Character
 	{
+		// Its integrity (condition) wears down over two hours
+		public Bot(Specialization specialization, Vector3 position, Location location) : base(specialization, position, location)
+		{
+			setName(specialization.getName() + " " + mId);
+			addIndicator(CharacterIndicator.Condition, "condition", ResourceList.StaticIcons.Condition, 7200.0f);
+			mRuleSet = AiRuleSet.BotRules;
+		}
+
 		public override bool requiresOxygen()
 		{
 			return false;

@@ -21,7 +21,7 @@ namespace Planetbase
 		/// getBuildProgress returns 0 whenever the indicator value is not valid.
 		/// </summary>
 		protected Indicator mBuildProgress = null;
-		protected BuildableState mState = BuildableState.Unknown;
+		protected BuildableState mState = BuildableState.New;
 		/// <summary>
 		/// Null until the first accepted delivery, and null again after onBuilt.
 		/// </summary>

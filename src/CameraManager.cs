@@ -3,7 +3,6 @@
  * game screens (zoom lock while placing, focus on an edited module, moves to a pose). It owns the
  * scene's main camera object.
  */
-using System;
 using System.Xml;
 using UnityEngine;
 
@@ -11,12 +10,20 @@ namespace Planetbase
 {
 	public class CameraManager : Singleton<CameraManager>
 	{
+		private const int TerrainMask = 1 << 8;
+		private const float NewGamePitch = 45.0f;
+		private const float NewGameDistance = 60.0f;
+
 		private GameObject mCamera;
 		private Cinematic mCinematic;
 		private bool mZoomLocked;
 		private bool mFocused;
 		private Vector3 mFocusPosition;
 		private float mFocusRadius;
+		private SimpleTransform mTransitionStart;
+		private SimpleTransform mTransitionTarget;
+		private float mTransitionTime;
+		private float mTransitionDuration;
 
 		public CameraManager()
 		{
@@ -50,14 +57,21 @@ namespace Planetbase
 			return (position - getPosition()).sqrMagnitude < sound.MaxDistance * sound.MaxDistance;
 		}
 
+		// A new colony is first seen from above the terrain's centre, looking down at it.
 		public void onNewGame()
 		{
-			throw new NotImplementedException("new-game");
+			Vector3 center;
+			PhysicsUtil.findFloor(TerrainGenerator.getInstance().getCenter(), out center, TerrainMask);
+			Quaternion rotation = Quaternion.Euler(NewGamePitch, 0.0f, 0.0f);
+			transition(new SimpleTransform(center - rotation * Vector3.forward * NewGameDistance, rotation), 0.0f);
 		}
 
+		// A game starts with the camera free: no cinematic, zoom lock or focus left from the last one.
 		public void onGameStart()
 		{
-			throw new NotImplementedException("new-game");
+			mCinematic = null;
+			mZoomLocked = false;
+			mFocused = false;
 		}
 
 		public bool isCinematic()
@@ -97,20 +111,47 @@ namespace Planetbase
 			mFocused = false;
 		}
 
-		// Moves the camera to the pose; a time of 0 jumps there at once.
+		// Moves the camera to the pose over the time; a time of 0 jumps there at once.
 		public void transition(SimpleTransform target, float time)
 		{
-			if (time > 0.0f)
-			{
-				throw new NotImplementedException("new-game");
-			}
-			mCamera.transform.position = target.getPosition();
-			mCamera.transform.rotation = target.getRotation();
+			mTransitionStart = new SimpleTransform(getPosition(), mCamera.transform.rotation);
+			mTransitionTarget = target;
+			mTransitionTime = 0.0f;
+			mTransitionDuration = time;
+			updateTransition(0.0f);
 		}
 
+		private void updateTransition(float timeStep)
+		{
+			mTransitionTime += timeStep;
+			float t = mTransitionDuration > 0.0f ? Mathf.Clamp01(mTransitionTime / mTransitionDuration) : 1.0f;
+			mCamera.transform.position = Vector3.Lerp(mTransitionStart.getPosition(), mTransitionTarget.getPosition(), t);
+			mCamera.transform.rotation = Quaternion.Slerp(mTransitionStart.getRotation(), mTransitionTarget.getRotation(), t);
+			if (t >= 1.0f)
+			{
+				mTransitionTarget = null;
+			}
+		}
+
+		// Moves the camera on towards the pose it is going to, and plays the cinematic, dropping it
+		// once it is over.
+		public void update(float timeStep)
+		{
+			if (mTransitionTarget != null)
+			{
+				updateTransition(timeStep);
+			}
+			if (mCinematic != null && mCinematic.update(timeStep))
+			{
+				mCinematic = null;
+			}
+		}
+
+		// Moves the camera, at its height and heading, to look at the position.
 		public void scrollToPosition(Vector3 position)
 		{
-			throw new NotImplementedException("messages");
+			Transform transform = mCamera.transform;
+			transform.position = position - transform.forward * ((transform.position.y - position.y) / -transform.forward.y);
 		}
 
 		public void serialize(XmlNode rootNode, string name)

@@ -5,6 +5,7 @@ namespace Planetbase
 {
 	public enum CharacterAnimationType
 	{
+		Idle,
 		Walk,
 		Build,
 		EatFloor,

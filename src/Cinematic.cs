@@ -18,5 +18,8 @@ namespace Planetbase
 		{
 			return mFade;
 		}
+
+		// Moves the camera on; true once the sequence is over.
+		public abstract bool update(float timeStep);
 	}
 }

@@ -1,8 +1,10 @@
 /*
  * The close camera: follows one selected object from near by, until it is finished by the player or
- * the object can no longer be followed.
+ * the object can no longer be followed. Only modules offer it: the camera takes the pose of the
+ * module's own camera, and the module's top is hidden as while editing it. Finishing puts the camera
+ * back where it was and the top as the player had the tops.
  */
-using System;
+using UnityEngine;
 
 namespace Planetbase
 {
@@ -10,11 +12,17 @@ namespace Planetbase
 	{
 		private Selectable mSelectable;
 		private bool mRenderTops;
+		private SimpleTransform mStartTransform;
+		private bool mFinished;
 
 		public CloseCameraCinematic(Selectable selectable, bool renderTops)
 		{
 			mSelectable = selectable;
 			mRenderTops = renderTops;
+
+			Transform camera = CameraManager.getInstance().getTransform();
+			mStartTransform = new SimpleTransform(camera.position, camera.rotation);
+			getModule().setRenderTop(false);
 		}
 
 		public Selectable getSelectable()
@@ -24,7 +32,28 @@ namespace Planetbase
 
 		public void finish()
 		{
-			throw new NotImplementedException("selection");
+			Transform camera = CameraManager.getInstance().getTransform();
+			camera.position = mStartTransform.getPosition();
+			camera.rotation = mStartTransform.getRotation();
+			getModule().setRenderTop(mRenderTops);
+			mFinished = true;
+		}
+
+		public override bool update(float timeStep)
+		{
+			if (!mFinished)
+			{
+				Transform moduleCamera = getModule().getModuleCamera().transform;
+				Transform camera = CameraManager.getInstance().getTransform();
+				camera.position = moduleCamera.position;
+				camera.rotation = moduleCamera.rotation;
+			}
+			return mFinished;
+		}
+
+		private Module getModule()
+		{
+			return (Module)mSelectable;
 		}
 	}
 }

@@ -55,9 +55,10 @@ namespace Planetbase
 			return Character.getCountOfType<Colonist>();
 		}
 
+		// Fewer meals in stock than colonists
 		public bool isLowOnFood()
 		{
-			throw new NotImplementedException("maintenance");
+			return Resource.getTotalAmounts().getAmount(ResourceTypeList.MealInstance) < getColonistCount();
 		}
 
 		// The chance that telescopes see a disaster coming.

@@ -75,6 +75,7 @@ namespace Planetbase
 		//////////////////////////////////////////////////////////////////////////
 		public Construction()
 		{
+			mDescriptionItems = new ListWrapper<DescriptionItem>();
 			mConditionIndicator = new Indicator(StringList.get("condition"), ResourceList.StaticIcons.Condition, IndicatorType.Condition, 1, 1);
 			mConditionIndicator.setLevels(0.1f, 0.25f, 0.5f, 0.7f);
 			//
@@ -105,9 +106,9 @@ namespace Planetbase
 		{
 			mConstructionDictionary.Remove( mObject );
 			mConstructions.Remove( this );
+			Character.setExterior( this );
 			end();
 			//
-			Character.setExterior( this );
 		}
 		public virtual void end()
 		{
@@ -150,7 +151,6 @@ namespace Planetbase
 			Serialization.serializeInt( node, "id", mId );
 			Serialization.serializeVector3( node, "position", mObject.transform.position );
 			Serialization.serializeQuaternion( node, "orientation", mObject.transform.localRotation );
-			Serialization.serializeBool( node, "enabled", mEnabled );
 			Serialization.serializeDouble( node, "time-built", mTimeBuilt );
 			Serialization.serializeBool( node, "locked", mLocked );
 			Serialization.serializeBool( node, "high-priority", mHighPriority );
@@ -176,7 +176,7 @@ namespace Planetbase
 			mEnabled = Serialization.deserializeBool( node["enabled"] );
 			mLocked = Serialization.deserializeBool( node["locked"] );
 			mHighPriority = Serialization.deserializeBool( node["high-priority"] );
-			mTimeBuilt = Serialization.deserializeFloat( node["time-built"] );
+			mTimeBuilt = Serialization.deserializeDouble( node["time-built"] );
 			//
 			XmlNode componentsNode = node["components"];
 			if (componentsNode != null)

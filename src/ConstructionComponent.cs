@@ -20,6 +20,7 @@ namespace Planetbase
         private ConstructionComponent(Construction construction)
         {
             mParentConstruction = construction;
+            mDescriptionItems = new ListWrapper<DescriptionItem>();
 
             mObject = new GameObject();
             mObject.transform.parent = mParentConstruction.getGameObject().transform;
@@ -1693,6 +1694,32 @@ namespace Planetbase
                             closestSqrDistance = sqrDistance;
                             closestComponent = component;
                         }
+                    }
+                }
+            }
+
+            return closestComponent;
+        }
+
+        // The nearest usable component whose use restores this status first: the character's own
+        // one (a bed), or one with no owner and room for another user
+        public static ConstructionComponent findRestorer(Character character, CharacterIndicator indicator)
+        {
+            float closestSqrDistance = float.MaxValue;
+            ConstructionComponent closestComponent = null;
+
+            for (int i = 0, a = mComponents.Count; i < a; ++i)
+            {
+                ConstructionComponent component = mComponents[i];
+                bool owned = component.mOwners != null && component.mOwners.Contains(character as Human);
+                if (component.mComponentType.getPrimaryStatusRecovery() == indicator && component.canBeUsed() && component.isSurvivable(character) && character.getUsageCooldown(component.mComponentType) == 0.0f &&
+                    (owned || !component.hasFlag(ComponentFlags.Owner) && component.getPotentialUserCount(character) < component.getMaxUsers()))
+                {
+                    float sqrDistance = (component.getPosition() - character.getPosition()).sqrMagnitude;
+                    if (sqrDistance < closestSqrDistance)
+                    {
+                        closestSqrDistance = sqrDistance;
+                        closestComponent = component;
                     }
                 }
             }

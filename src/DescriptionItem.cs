@@ -36,6 +36,21 @@ namespace Planetbase
 			return mSelectable;
 		}
 
+		public string getText()
+		{
+			return mText;
+		}
+
+		public Texture2D getIcon()
+		{
+			return mIcon;
+		}
+
+		public string getTooltip()
+		{
+			return mTooltip;
+		}
+
 		public void setText(string text)
 		{
 			mText = text;

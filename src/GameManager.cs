@@ -99,6 +99,11 @@ namespace Planetbase
 			if (mStarted)
 			{
 				mGameState.update(Time.deltaTime);
+				if (!mGameState.isCameraFixed())
+				{
+					CameraManager.getInstance().update(Time.deltaTime);
+				}
+				Singleton<ParticleManager>.getInstance().update(Time.deltaTime);
 				return;
 			}
 

@@ -138,16 +138,23 @@ namespace Planetbase
 			}
 		}
 
-		// Undoes the extruded selection outline on the materials
+		// Undoes the selection outline on the materials, hidden parts included
 		public static void restoreMaterialRecursive(this GameObject gameObject)
 		{
-			throw new System.NotImplementedException("selection");
+			foreach (Renderer renderer in gameObject.GetComponentsInChildren<Renderer>(true))
+			{
+				renderer.material.SetFloat(ShaderProperty.Outline, 0.0f);
+			}
 		}
 
-		// Undoes the extruded selection outline on the meshes
+		// Undoes the extruded selection outline on the meshes: their bounds, grown to hold the
+		// outline, fit their vertices again
 		public static void restoreMeshRecursive(this GameObject gameObject)
 		{
-			throw new System.NotImplementedException("selection");
+			foreach (MeshFilter meshFilter in gameObject.GetComponentsInChildren<MeshFilter>(true))
+			{
+				meshFilter.mesh.RecalculateBounds();
+			}
 		}
 	}
 }

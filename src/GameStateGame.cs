@@ -477,7 +477,7 @@ namespace Planetbase
 				
 				mConstructionUpdateTimer.start();
 				
-				Construction.updateAll(timeStep, frameIndex);
+				Construction.updateAll(timeStep, frameIndex & 63);
 				
 				mConstructionUpdateTimer.stop();
 				
@@ -1670,7 +1670,7 @@ namespace Planetbase
 		{
 			mMode = GameStateGame.Mode.Idle;
 			((CloseCameraCinematic) CameraManager.getInstance().getCinematic()).finish();
-			Selection.clear();
+			clearSelection();
 		}
 
 		private void onMilestone(object parameter)

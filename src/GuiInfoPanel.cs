@@ -15,6 +15,11 @@ namespace Planetbase
 			mSelected = selected;
 		}
 
+		public Selectable getSelected()
+		{
+			return mSelected;
+		}
+
 		public Rect getRect(float screenHeight)
 		{
 			float margin = GuiStyles.getIconMargin();

@@ -48,6 +48,11 @@ namespace Planetbase
 			mEnabled = enabled;
 		}
 
+		public void setIcon(Texture2D icon)
+		{
+			mIcon = icon;
+		}
+
 		public void invokeCallback()
 		{
 			mCallback(mParameter);

@@ -195,9 +195,62 @@ namespace Planetbase
 			}
 		}
 
+		// The selection's name and subtitle, its description, one line per description item and per
+		// valid indicator, then the buttons: its help topic, its close camera, a merchant's trade window.
 		public void renderInfoPanel(GuiInfoPanel panel, Callback onHelp, Callback onCloseCamera, Callback onPanel, float screenHeight)
 		{
-			throw new System.NotImplementedException("selection");
+			Selectable selected = panel.getSelected();
+			Rect rect = panel.getRect(screenHeight);
+			float margin = GuiStyles.getIconMargin();
+			float iconSize = GuiStyles.getIconSize() * 0.5f;
+			GUIStyle style = getLabelStyle(FontSize.Normal, FontStyle.Normal, TextAnchor.MiddleLeft, FontType.Normal);
+			GUI.Box(rect, string.Empty);
+
+			Rect lineRect = new Rect(rect.x + margin, rect.y + margin, rect.width - margin * 2f, iconSize * 1.5f);
+			GUI.Label(lineRect, new GUIContent(selected.getName(), selected.getIcon()), getLabelStyle(FontSize.Large, FontStyle.Bold, TextAnchor.MiddleLeft, FontType.Title));
+			lineRect.y += lineRect.height;
+			lineRect.height = iconSize;
+
+			foreach (string text in new string[] { selected.getSubtitle(), selected.getDescription() })
+			{
+				if (text.Length > 0)
+				{
+					GUI.Label(lineRect, text, style);
+					lineRect.y += iconSize;
+				}
+			}
+			foreach (DescriptionItem item in selected.getDescriptionItems())
+			{
+				GUI.Label(lineRect, new GUIContent(item.getText(), item.getIcon(), item.getTooltip()), style);
+				lineRect.y += iconSize;
+			}
+			if (selected.getIndicators() != null)
+			{
+				foreach (Indicator indicator in selected.getIndicators())
+				{
+					if (indicator.isValidValue())
+					{
+						GUI.Label(lineRect, new GUIContent(indicator.getName() + ": " + Mathf.RoundToInt(indicator.getRatio() * 100f) + "%", indicator.getIcon()), style);
+						lineRect.y += iconSize;
+					}
+				}
+			}
+
+			Rect buttonRect = new Rect(rect.x + margin, rect.y + rect.height - iconSize - margin, iconSize, iconSize);
+			if (renderButton(buttonRect, new GUIContent(ResourceList.StaticIcons.Help, StringList.get("tooltip_help"))))
+			{
+				onHelp(selected.getHelpId());
+			}
+			buttonRect.x += iconSize + margin;
+			if (selected.isCloseCameraAvailable() && renderButton(buttonRect, new GUIContent(ResourceList.StaticIcons.Camera, StringList.get("tooltip_close_camera"))))
+			{
+				onCloseCamera(selected);
+			}
+			MerchantShip ship = selected as MerchantShip;
+			if (ship != null && ship.canTrade() && renderButton(buttonRect, new GUIContent(ResourceList.StaticIcons.Trade, StringList.get("tooltip_trade"))))
+			{
+				onPanel(new GuiMerchantWindow(ship));
+			}
 		}
 
 		public void renderToast(GuiToast toast)

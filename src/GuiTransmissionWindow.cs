@@ -1,28 +1,15 @@
 /*
- * An incoming visitor transmission, with a choice to accept it: accepting calls the accept
- * callback with the window's parameter.
+ * An incoming visitor transmission, with a choice to accept it: the caller's words asked as a
+ * yes/no question, yes calling the accept callback with the window's parameter.
  */
 using GuiDefinitions;
-using UnityEngine;
 
 namespace Planetbase
 {
-	public class GuiTransmissionWindow : GuiWindow
+	public class GuiTransmissionWindow : GuiConfirmWindow
 	{
-		private VisitorEvent mEvent;
-		private Callback mOnAccept;
-		private object mParameter;
-
-		public GuiTransmissionWindow(VisitorEvent visitorEvent, Callback onAccept, object parameter)
+		public GuiTransmissionWindow(VisitorEvent visitorEvent, Callback onAccept, object parameter) : base(visitorEvent.getEventType().getText(), onAccept, parameter, null, 0)
 		{
-			mEvent = visitorEvent;
-			mOnAccept = onAccept;
-			mParameter = parameter;
-		}
-
-		public override void render(GuiRenderer renderer, Rect rect)
-		{
-			throw new System.NotImplementedException("ships");
 		}
 	}
 }

@@ -1,5 +1,6 @@
 /*
- * The help topic database: finds a topic by id ("help" is the index page).
+ * The help topic database: finds a topic by id ("help" is the index page). A topic's title and text
+ * are the string table's "help_<id>_title" and "help_<id>".
  */
 namespace Planetbase
 {
@@ -7,7 +8,7 @@ namespace Planetbase
 	{
 		public HelpItem findItem(string id)
 		{
-			throw new System.NotImplementedException("selection");
+			return new HelpItem(id, StringList.get("help_" + id + "_title"), StringList.get("help_" + id));
 		}
 	}
 }

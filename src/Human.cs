@@ -3,6 +3,7 @@
  * healed by medics with medical supplies, can catch a condition and own components (a bed...).
  */
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Planetbase
 {
@@ -19,17 +20,53 @@ namespace Planetbase
 		protected Ship mOwnedShip;
 		protected List<ConstructionComponent> mOwnedComponents = new List<ConstructionComponent>();
 
-		// The nearest intruder security has detected within maxDistance, skipping those already
-		// attacked by otherAttackersLimit or more others; or null
-		public static Human findNearestDetectedIntruder(Character from, int otherAttackersLimit = int.MaxValue, float maxDistance = float.MaxValue)
+		// A human's needs and the seconds each takes to run out from full (oxygen away from
+		// breathable air); health only falls by accidents and injuries
+		protected Human(Specialization specialization, Vector3 position, Location location) : base(specialization, position, location)
 		{
-			throw new System.NotImplementedException("disasters");
+			mGender = Random.Range(0, 2) == 0 ? Gender.Male : Gender.Female;
+			setName(specialization.getName(mGender) + " " + mId);
+			IconContainer icons = ResourceList.StaticIcons;
+			addIndicator(CharacterIndicator.Health, "health", icons.Health, 0.0f);
+			addIndicator(CharacterIndicator.Nutrition, "nutrition", icons.Food, 2400.0f);
+			addIndicator(CharacterIndicator.Hydration, "hydration", icons.Water, 1800.0f);
+			addIndicator(CharacterIndicator.Oxygen, "oxygen", icons.Oxygen, 1200.0f);
+			addIndicator(CharacterIndicator.Sleep, "sleep", icons.Sleep, 3600.0f);
+			addIndicator(CharacterIndicator.Morale, "morale", icons.Morale, 7200.0f);
+			addIndicator(CharacterIndicator.Comfort, "comfort", icons.Welfare, 3600.0f);
 		}
 
-		// A human without a component of this kind who could own it, or null
+		// The nearest intruder security has detected (all of them, from their landing) within
+		// maxDistance, skipping those already attacked by otherAttackersLimit or more others; or null
+		public static Human findNearestDetectedIntruder(Character from, int otherAttackersLimit = int.MaxValue, float maxDistance = float.MaxValue)
+		{
+			Human nearest = null;
+			float nearestDistance = maxDistance;
+			foreach (Character character in mCharacters)
+			{
+				float distance = (character.getPosition() - from.getPosition()).magnitude;
+				int otherAttackers = character.getTargeterCount() - (character.isTargeter(from) ? 1 : 0);
+				if (character is Intruder && !character.isDead() && distance < nearestDistance && otherAttackers < otherAttackersLimit)
+				{
+					nearest = (Human)character;
+					nearestDistance = distance;
+				}
+			}
+			return nearest;
+		}
+
+		// A living colonist without a component of this kind, who could own it, or null
 		public static Human findOwnerForComponent(ConstructionComponent component)
 		{
-			throw new System.NotImplementedException("production");
+			foreach (Character character in mCharacters)
+			{
+				Colonist colonist = character as Colonist;
+				if (colonist != null && !colonist.isDead() && !colonist.mOwnedComponents.Exists(owned => owned.getComponentType() == component.getComponentType()))
+				{
+					return colonist;
+				}
+			}
+			return null;
 		}
 
 		public override bool requiresOxygen()
@@ -58,10 +95,10 @@ namespace Planetbase
 			component.addOwner(this);
 		}
 
+		// Called by the component while it drops its owners
 		public void removeOwned(ConstructionComponent component)
 		{
 			mOwnedComponents.Remove(component);
-			component.removeOwner(this);
 		}
 
 		// The ship that brought this visitor or intruder
@@ -73,7 +110,8 @@ namespace Planetbase
 		// Whether that ship is landed and can be boarded
 		public bool isOwnedShipAvailable()
 		{
-			throw new System.NotImplementedException("ships");
+			LandingShip ship = mOwnedShip as LandingShip;
+			return ship != null && ship.isLanded();
 		}
 	}
 }

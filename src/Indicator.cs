@@ -39,6 +39,16 @@ namespace Planetbase
 			mWarningLevel = warning;
 		}
 
+		public string getName()
+		{
+			return mName;
+		}
+
+		public Texture2D getIcon()
+		{
+			return mIcon;
+		}
+
 		public float getValue()
 		{
 			return mValue;

@@ -1,5 +1,6 @@
 /*
- * A cooker that a biologist runs, turning vegetables brought to it into salads dropped beside it.
+ * A cooker that a biologist runs and maintains, turning vegetables brought to it into salads dropped
+ * beside it.
  */
 using System.Collections.Generic;
 
@@ -20,6 +21,7 @@ namespace Planetbase
 			mRecipes = new List<Recipe> { new Recipe(ResourceSubtype.Salad, ResourceSubtype.Generic) };
 			mResourceProductionPeriod = 20.0f;
 			mOperatorSpecialization = TypeList<Specialization, SpecializationList>.find<Biologist>();
+			mConditionDecayTime = 2400.0f;
 			mUsageAnimations = new List<CharacterAnimation> { new CharacterAnimation(CharacterAnimationType.WorkRepair) };
 		}
 	}

@@ -12,5 +12,8 @@ namespace Planetbase
 		{
 			return mName;
 		}
+
+		// Whether the current colony has reached it.
+		public abstract bool isAchieved();
 	}
 }

@@ -3,13 +3,10 @@
  */
 namespace Planetbase
 {
-	public class MilestoneColonists10 : Milestone
+	public class MilestoneColonists10 : MilestoneColonists
 	{
-		protected int mColonistCount = 10;
-
-		public MilestoneColonists10()
+		public MilestoneColonists10() : base(10)
 		{
-			mName = StringList.get("milestone_colonists", mColonistCount.ToString());
 		}
 	}
 }

@@ -3,13 +3,10 @@
  */
 namespace Planetbase
 {
-	public class MilestoneColonists100 : Milestone
+	public class MilestoneColonists100 : MilestoneColonists
 	{
-		protected int mColonistCount = 100;
-
-		public MilestoneColonists100()
+		public MilestoneColonists100() : base(100)
 		{
-			mName = StringList.get("milestone_colonists", mColonistCount.ToString());
 		}
 	}
 }

@@ -3,13 +3,10 @@
  */
 namespace Planetbase
 {
-	public class MilestoneColonists200 : Milestone
+	public class MilestoneColonists200 : MilestoneColonists
 	{
-		protected int mColonistCount = 200;
-
-		public MilestoneColonists200()
+		public MilestoneColonists200() : base(200)
 		{
-			mName = StringList.get("milestone_colonists", mColonistCount.ToString());
 		}
 	}
 }

@@ -3,13 +3,10 @@
  */
 namespace Planetbase
 {
-	public class MilestoneColonists25 : Milestone
+	public class MilestoneColonists25 : MilestoneColonists
 	{
-		protected int mColonistCount = 25;
-
-		public MilestoneColonists25()
+		public MilestoneColonists25() : base(25)
 		{
-			mName = StringList.get("milestone_colonists", mColonistCount.ToString());
 		}
 	}
 }

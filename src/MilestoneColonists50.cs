@@ -3,13 +3,10 @@
  */
 namespace Planetbase
 {
-	public class MilestoneColonists50 : Milestone
+	public class MilestoneColonists50 : MilestoneColonists
 	{
-		protected int mColonistCount = 50;
-
-		public MilestoneColonists50()
+		public MilestoneColonists50() : base(50)
 		{
-			mName = StringList.get("milestone_colonists", mColonistCount.ToString());
 		}
 	}
 }

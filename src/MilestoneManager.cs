@@ -2,6 +2,7 @@
  * Detects the milestones reached in the current game, records them in the Profile, and reports
  * each one through the milestone callback.
  */
+using System.Collections.Generic;
 using System.Xml;
 using GuiDefinitions;
 
@@ -11,6 +12,9 @@ namespace Planetbase
 	{
 		private Callback mOnMilestone;
 
+		// The milestones reached in this game.
+		private List<Milestone> mReachedMilestones = new List<Milestone>();
+
 		public void init(Callback onMilestone)
 		{
 			mOnMilestone = onMilestone;
@@ -18,17 +22,32 @@ namespace Planetbase
 
 		public void update(float timeStep)
 		{
-			throw new System.NotImplementedException("messages");
+			foreach (Milestone milestone in TypeList<Milestone, MilestoneList>.get())
+			{
+				if (!mReachedMilestones.Contains(milestone) && milestone.isAchieved())
+				{
+					mReachedMilestones.Add(milestone);
+					Singleton<Profile>.getInstance().setMilestoneCompleted(Singleton<PlanetManager>.getInstance().getCurrentPlanetIndex(), milestone);
+					mOnMilestone(milestone);
+				}
+			}
 		}
 
 		public void serialize(XmlNode parent, string name)
 		{
-			throw new System.NotImplementedException("save-load");
+			XmlNode node = Serialization.createNode(parent, name);
+			foreach (Milestone milestone in mReachedMilestones)
+			{
+				Serialization.serializeString(node, "milestone", milestone.GetType().Name);
+			}
 		}
 
 		public void deserialize(XmlNode node)
 		{
-			throw new System.NotImplementedException("save-load");
+			foreach (XmlNode child in node.ChildNodes)
+			{
+				mReachedMilestones.Add(TypeList<Milestone, MilestoneList>.find(Serialization.deserializeString(child)));
+			}
 		}
 	}
 }

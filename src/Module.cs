@@ -188,7 +188,7 @@ namespace Planetbase
 
             XmlNode node = parent.LastChild;
             Serialization.serializeString(node, "module-type", mModuleType.GetType().Name);
-            Serialization.serializeFloat(node, "size-index", mSizeIndex);
+            Serialization.serializeInt(node, "size-index", mSizeIndex);
 
             if (mObjectMobile != null)
             {
@@ -2526,6 +2526,25 @@ namespace Planetbase
                 if (distanceSqr < minDistanceSqr)
                 {
                     choice = module;
+                    minDistanceSqr = distanceSqr;
+                }
+            }
+
+            return choice;
+        }
+
+        /// <summary>Returns the closest module that the specified module can be linked to.</summary>
+        public static Module findLinkable(Module module)
+        {
+            float minDistanceSqr = float.MaxValue;
+            Module choice = null;
+            for (int i = 0, n = mModules.Count; i < n; i++)
+            {
+                Module other = mModules[i];
+                float distanceSqr = (other.getPosition() - module.getPosition()).sqrMagnitude;
+                if (other != module && distanceSqr < minDistanceSqr && Connection.canLink(module, other))
+                {
+                    choice = other;
                     minDistanceSqr = distanceSqr;
                 }
             }

@@ -52,9 +52,26 @@ namespace Planetbase
 			mIcon = ResourceList.loadTexture("Icons/Modules/" + GetType().Name);
 		}
 
+		/// Art is not shipped: a blank model gets a blank floor of the module's size, the collider that
+		/// placement, selection and links test, and the module camera that the close camera looks through.
 		public GameObject createModel(int sizeIndex)
 		{
-			return UnityEngine.Object.Instantiate(ResourceUtil.loadPrefab("Prefabs/Modules/Prefab" + GetType().Name + sizeIndex));
+			GameObject model = UnityEngine.Object.Instantiate(ResourceUtil.loadPrefab("Prefabs/Modules/Prefab" + GetType().Name + sizeIndex));
+			if (model.findTaggedObject("DomeFloor") == null)
+			{
+				GameObject floor = new GameObject("DomeFloor");
+				floor.tag = "DomeFloor";
+				floor.transform.SetParent(model.transform, false);
+				BoxCollider collider = floor.AddComponent<BoxCollider>();
+				float size = Module.ValidSizes[sizeIndex];
+				collider.size = new Vector3(size, Module.FloorHeight, size);
+				collider.center = new Vector3(0.0f, Module.FloorHeight * 0.5f, 0.0f);
+				GameObject camera = new GameObject("ModuleCamera");
+				camera.transform.SetParent(model.transform, false);
+				camera.transform.localPosition = new Vector3(0.0f, size * 0.5f, -size);
+				camera.transform.localRotation = Quaternion.LookRotation(-camera.transform.localPosition);
+			}
+			return model;
 		}
 
 		public string getName()
@@ -193,10 +210,10 @@ namespace Planetbase
 			return null;
 		}
 
-		/// Modules are repaired with spares.
+		/// None: no rule fetches a resource to repair with, so repairers go empty-handed.
 		public ResourceType getRepairResource()
 		{
-			return TypeList<ResourceType, ResourceTypeList>.find<Spares>();
+			return null;
 		}
 	}
 }

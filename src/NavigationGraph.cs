@@ -13,6 +13,15 @@ namespace Planetbase
 		private static NavigationGraph mInterior = new NavigationGraph();
 		private static NavigationGraph mExterior = new NavigationGraph();
 
+		// One search runs at a time, spread over frames; the characters wait their turn
+		private static AStar mAStar = new AStar();
+		private static List<Character> mPathRequests = new List<Character>();
+
+		// The exterior grid: nodes this far apart, this many each way from the centre
+		private const float GridSpacing = 2.0f;
+		private const int GridHalfCount = 80;
+		private const int TerrainMask = 1 << 8;
+
 		private List<NavigationNode> mNodes = new List<NavigationNode>();
 
 		public static NavigationGraph getInterior()
@@ -30,10 +39,26 @@ namespace Planetbase
 			return location == Location.Interior ? mInterior : mExterior;
 		}
 
-		// Runs the pending path searches
+		// The character gets its path through setPath once its search starts
+		public static void requestPath(Character character)
+		{
+			mPathRequests.Add(character);
+		}
+
+		// Runs the pending path searches: goes on with the one under way, then starts the next
+		// ones until one needs more frames
 		public static void update()
 		{
-			throw new System.NotImplementedException("colonists");
+			if (mAStar.isBusy())
+			{
+				mAStar.update();
+			}
+			while (!mAStar.isBusy() && mPathRequests.Count > 0)
+			{
+				Character character = mPathRequests[0];
+				mPathRequests.RemoveAt(0);
+				character.setPath(mAStar.calculatePath(getInstance(character.getLocation()), character, character.getPosition(), character.getWalkDestination(), 0));
+			}
 		}
 
 		public NavigationNode addNode(Vector3 position)
@@ -61,16 +86,46 @@ namespace Planetbase
 			mNodes.Clear();
 		}
 
-		// The grid of exterior nodes around the colony's start, on the terrain
+		// The grid of exterior nodes around the colony's start, on the terrain, each linked to its
+		// eight neighbours
 		public void createGrid(Vector3 center)
 		{
-			throw new System.NotImplementedException("new-game");
+			clear();
+			int size = 2 * GridHalfCount + 1;
+			NavigationNode[,] grid = new NavigationNode[size, size];
+			for (int x = 0; x < size; ++x)
+			{
+				for (int z = 0; z < size; ++z)
+				{
+					Vector3 floor;
+					PhysicsUtil.findFloor(center + new Vector3(x - GridHalfCount, 0.0f, z - GridHalfCount) * GridSpacing, out floor, TerrainMask);
+					grid[x, z] = addNode(floor);
+					for (int i = -1; i <= 1; ++i)
+					{
+						if (x > 0 && z + i >= 0 && z + i < size)
+						{
+							NavigationNode.link(grid[x, z], grid[x - 1, z + i]);
+						}
+					}
+					if (z > 0)
+					{
+						NavigationNode.link(grid[x, z], grid[x, z - 1]);
+					}
+				}
+			}
 		}
 
 		// Puts the nodes within radius back on the terrain after it was flattened
 		public void snapNodesToFloor(Vector3 center, float radius)
 		{
-			throw new System.NotImplementedException("new-game");
+			foreach (NavigationNode node in mNodes)
+			{
+				Vector3 floor;
+				if (isInside(node, center, radius) && PhysicsUtil.findFloor(node.getPosition(), out floor, TerrainMask))
+				{
+					node.setPosition(floor);
+				}
+			}
 		}
 
 		public NavigationNode findNearestNode(Vector3 position, int flags = 0, NavigationNode exclude = null)

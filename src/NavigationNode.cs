@@ -66,9 +66,19 @@ namespace Planetbase
 			return mPosition;
 		}
 
+		public void setPosition(Vector3 position)
+		{
+			mPosition = position;
+		}
+
 		public void setEnabled(bool enabled)
 		{
 			mEnabled = enabled;
+		}
+
+		public object getTag()
+		{
+			return mTag;
 		}
 
 		public void setTag(object tag)

@@ -19,9 +19,19 @@ namespace Planetbase
 		private Status mStatus;
 		private List<NavigationNode> mNodes = new List<NavigationNode>();
 
+		public Status getStatus()
+		{
+			return mStatus;
+		}
+
 		public void setStatus(Status status)
 		{
 			mStatus = status;
+		}
+
+		public List<NavigationNode> getNodes()
+		{
+			return mNodes;
 		}
 
 		// The search walks back from the end, so each node goes in front

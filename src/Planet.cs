@@ -71,6 +71,11 @@ namespace Planetbase
 			return StringList.get("quantity_" + quantity.ToString().ToLowerInvariant());
 		}
 
+		public List<SpecializationCount> getStartingSpecializations()
+		{
+			return mStartingSpecializations;
+		}
+
 		// A fresh copy, which the caller may add to.
 		public ResourceAmounts getStartingResources()
 		{
@@ -152,6 +157,21 @@ namespace Planetbase
 		public Quantity getSolarFlareRisk()
 		{
 			return mSolarFlareRisk;
+		}
+
+		public Quantity getMeteorRisk()
+		{
+			return mMeteorRisk;
+		}
+
+		public float getIntruderMinPrestige()
+		{
+			return mIntruderMinPrestige;
+		}
+
+		public int getExtraIntruders()
+		{
+			return mExtraIntruders;
 		}
 
 		public Texture2D loadTexture(TerrainTexture texture)

@@ -45,6 +45,7 @@ namespace Planetbase
 		private ResourceContainer mContainer;
 		private StorageSlot mStorageSlot;
 		private int mTraderId = NoTrader;
+		private Character mCarrier;
 
 		private Resource(ResourceType resourceType, ResourceSubtype subtype, Vector3 position, Location location)
 		{
@@ -60,6 +61,13 @@ namespace Planetbase
 			mModel.transform.SetParent(mObject.transform, false);
 			// Layer 10, which the selection ray and the floor probes under piles look at
 			mModel.setLayerRecursive(10);
+			// Art is not shipped: a blank model gets a box of the resource's size, which the selection ray hits
+			if (mModel.GetComponentInChildren<Collider>() == null)
+			{
+				BoxCollider collider = mModel.AddComponent<BoxCollider>();
+				collider.size = resourceType.getSize();
+				collider.center = Vector3.up * resourceType.getSize().y * 0.5f;
+			}
 			mObject.transform.position = position;
 
 			mResources.Add(this);
@@ -79,7 +87,17 @@ namespace Planetbase
 
 		public static Resource create(XmlNode node)
 		{
-			throw new System.NotImplementedException("save-load");
+			Resource resource = new Resource(TypeList<ResourceType, ResourceTypeList>.find(Serialization.deserializeType(node)), (ResourceSubtype)Serialization.deserializeInt(node["subtype"]), Serialization.deserializeVector3(node["position"]), (Location)Serialization.deserializeInt(node["location"]));
+			resource.mId = Serialization.deserializeId(node["id"]);
+			resource.mState = (State)Serialization.deserializeInt(node["state"]);
+			resource.mTraderId = Serialization.deserializeInt(node["trader-id"]);
+			resource.setRotation(Serialization.deserializeQuaternion(node["orientation"]));
+			return resource;
+		}
+
+		public static Resource find(int id)
+		{
+			return mResources.Find(resource => resource.mId == id);
 		}
 
 		public static Resource find(GameObject gameObject)
@@ -92,12 +110,18 @@ namespace Planetbase
 		// The nearest other unit, or null
 		public static Resource findNearest(Vector3 position, Resource exclude)
 		{
+			return findNearest(position, resource => resource != exclude);
+		}
+
+		// The nearest unit passing the test, or null
+		private static Resource findNearest(Vector3 position, System.Predicate<Resource> test)
+		{
 			Resource nearestResource = null;
 			float nearestSqrDistance = float.MaxValue;
 			foreach (Resource resource in mResources)
 			{
 				float sqrDistance = (resource.getPosition() - position).sqrMagnitude;
-				if (resource != exclude && sqrDistance < nearestSqrDistance)
+				if (sqrDistance < nearestSqrDistance && test(resource))
 				{
 					nearestSqrDistance = sqrDistance;
 					nearestResource = resource;
@@ -109,41 +133,19 @@ namespace Planetbase
 		// The nearest loose, untraded unit that nobody is fetching yet
 		public static Resource findStorable(Character character)
 		{
-			Resource nearestResource = null;
-			float nearestSqrDistance = float.MaxValue;
-			foreach (Resource resource in mResources)
-			{
-				if (resource.mState == State.Idle && !resource.isTraded() && !resource.anyTargeters())
-				{
-					float sqrDistance = (resource.getPosition() - character.getPosition()).sqrMagnitude;
-					if (sqrDistance < nearestSqrDistance)
-					{
-						nearestSqrDistance = sqrDistance;
-						nearestResource = resource;
-					}
-				}
-			}
-			return nearestResource;
+			return findNearest(character.getPosition(), resource => resource.mState == State.Idle && !resource.isTraded() && !resource.anyTargeters());
 		}
 
 		// The nearest unit marked for trade, lying or stored, that nobody is fetching yet
 		public static Resource findTraded(Character character)
 		{
-			Resource nearestResource = null;
-			float nearestSqrDistance = float.MaxValue;
-			foreach (Resource resource in mResources)
-			{
-				if (resource.isTraded() && (resource.mState == State.Idle || resource.mState == State.Stored) && !resource.isEmbedded() && !resource.anyTargeters())
-				{
-					float sqrDistance = (resource.getPosition() - character.getPosition()).sqrMagnitude;
-					if (sqrDistance < nearestSqrDistance)
-					{
-						nearestSqrDistance = sqrDistance;
-						nearestResource = resource;
-					}
-				}
-			}
-			return nearestResource;
+			return findNearest(character.getPosition(), resource => resource.isTraded() && (resource.mState == State.Idle || resource.mState == State.Stored) && !resource.isEmbedded() && !resource.anyTargeters());
+		}
+
+		// The nearest unit of the type, lying or stored, not traded and that nobody is fetching yet
+		public static Resource findFree(Character character, ResourceType resourceType)
+		{
+			return findNearest(character.getPosition(), resource => resource.mResourceType == resourceType && (resource.mState == State.Idle || resource.mState == State.Stored) && !resource.isTraded() && !resource.anyTargeters());
 		}
 
 		// Marks one free unit of the type, lying or stored, as sold to the trader
@@ -238,19 +240,39 @@ namespace Planetbase
 			}
 		}
 
+		// A carried unit is where its carrier is, inside or outside
 		public static void updateAll(float timeStep, int frameIndex)
 		{
-			throw new System.NotImplementedException("colonists");
+			foreach (Resource resource in mResources)
+			{
+				if (resource.mCarrier != null)
+				{
+					resource.mLocation = resource.mCarrier.getLocation();
+				}
+			}
 		}
 
+		// Stored and embedded units are saved by their slot or container
 		public static void serializeAll(XmlNode parent, string name)
 		{
-			throw new System.NotImplementedException("save-load");
+			XmlNode node = Serialization.createNode(parent, name);
+			mInmaterialResources.serialize(node, "inmaterial-resources");
+			foreach (Resource resource in mResources)
+			{
+				if (resource.mStorageSlot == null && resource.mContainer == null)
+				{
+					resource.serialize(node, "resource");
+				}
+			}
 		}
 
 		public static void deserializeAll(XmlNode node)
 		{
-			throw new System.NotImplementedException("save-load");
+			mInmaterialResources.deserialize(node["inmaterial-resources"]);
+			foreach (XmlNode child in node.SelectNodes("resource"))
+			{
+				create(child);
+			}
 		}
 
 		public static void destroyAll()
@@ -358,6 +380,12 @@ namespace Planetbase
 			mState = state;
 		}
 
+		// The character holding it, or null
+		public void setCarrier(Character carrier)
+		{
+			mCarrier = carrier;
+		}
+
 		public bool isTraded()
 		{
 			return mTraderId != NoTrader;
@@ -441,7 +469,14 @@ namespace Planetbase
 
 		public void serialize(XmlNode parent, string name)
 		{
-			throw new System.NotImplementedException("save-load");
+			XmlNode node = Serialization.createNode(parent, name, mResourceType.GetType().Name);
+			Serialization.serializeInt(node, "id", mId);
+			Serialization.serializeInt(node, "subtype", (int)mSubtype);
+			Serialization.serializeInt(node, "state", (int)mState);
+			Serialization.serializeInt(node, "location", (int)mLocation);
+			Serialization.serializeInt(node, "trader-id", mTraderId);
+			Serialization.serializeVector3(node, "position", getPosition());
+			Serialization.serializeQuaternion(node, "orientation", mObject.transform.rotation);
 		}
 	}
 }

@@ -2,7 +2,6 @@
  * The storage slots laid out on a storage module's floor, where carriers stack resources. Finds
  * the nearest slot with space, counts the slots with space, and reports how full it is.
  */
-using System;
 using System.Collections.Generic;
 using System.Xml;
 using UnityEngine;
@@ -11,15 +10,29 @@ namespace Planetbase
 {
 	public class ResourceStorage
 	{
+		private const float SlotSpacing = 1.5f;
+		private const float SlotHeight = 2.0f;
+
 		private List<StorageSlot> mSlots = new List<StorageSlot>();
 
 		public ResourceStorage()
 		{
 		}
 
+		/// Slots on a square grid, inside the walkway that runs along the module's wall.
 		public ResourceStorage(Vector3 floorPosition, float radius)
 		{
-			throw new NotImplementedException("building");
+			float slotRadius = radius - SlotSpacing;
+			for (float x = -slotRadius; x <= slotRadius; x += SlotSpacing)
+			{
+				for (float z = -slotRadius; z <= slotRadius; z += SlotSpacing)
+				{
+					if (x * x + z * z <= slotRadius * slotRadius)
+					{
+						mSlots.Add(new StorageSlot(floorPosition + new Vector3(x, 0.0f, z), SlotHeight));
+					}
+				}
+			}
 		}
 
 		public StorageSlot findFreeSlot(Vector3 position)

@@ -39,7 +39,7 @@ namespace Planetbase
 				mValid = false;
 			}
 
-			string screenshotPath = getScreenshotPath();
+			string screenshotPath = getScreenshotPath(path);
 			if (File.Exists(screenshotPath))
 			{
 				mScreenshot = new Texture2D(1, 1);
@@ -81,9 +81,9 @@ namespace Planetbase
 			return folder;
 		}
 
-		private string getScreenshotPath()
+		public static string getScreenshotPath(string path)
 		{
-			return Path.ChangeExtension(mPath, ScreenshotExtension);
+			return Path.ChangeExtension(path, ScreenshotExtension);
 		}
 
 		public string getPath()
@@ -124,7 +124,7 @@ namespace Planetbase
 		public void delete()
 		{
 			File.Delete(mPath);
-			File.Delete(getScreenshotPath());
+			File.Delete(getScreenshotPath(mPath));
 		}
 	}
 }

@@ -1,7 +1,9 @@
 /*
  * The single selected object: selecting one drops the previous one. Also answers whether the
- * selection can be linked or recycled, and recycles it.
+ * selection can be linked or recycled, and recycles it. The selected model is drawn outlined.
  */
+using UnityEngine;
+
 namespace Planetbase
 {
 	public static class Selection
@@ -18,6 +20,7 @@ namespace Planetbase
 				previous.setSelected(false);
 			}
 			mSelected = selectable;
+			refreshOutlines();
 		}
 
 		// Called by Selectable.setSelected(false)
@@ -27,6 +30,7 @@ namespace Planetbase
 			{
 				mSelected = null;
 			}
+			selectable.getSelectionModel().restoreMaterialRecursive();
 		}
 
 		public static void clear()
@@ -47,10 +51,14 @@ namespace Planetbase
 			return mSelected as Construction;
 		}
 
-		// Redraws the selection outline after the model changed
+		// Redraws the selection outline after the model changed: the shown parts of the selected
+		// model are drawn with its outline width
 		public static void refreshOutlines()
 		{
-			throw new System.NotImplementedException("selection");
+			foreach (Renderer renderer in mSelected.getSelectionModel().GetComponentsInChildren<Renderer>())
+			{
+				renderer.material.SetFloat(ShaderProperty.Outline, mSelected.getOutlineWidth());
+			}
 		}
 
 		// Whether the selected module has another module it can be linked to
@@ -60,12 +68,14 @@ namespace Planetbase
 			{
 				return false;
 			}
-			throw new System.NotImplementedException("building");
+			return getLinkTarget() != null;
 		}
 
+		// The closest module the selected one can be linked to, or null
 		public static Selectable getLinkTarget()
 		{
-			throw new System.NotImplementedException("building");
+			Module module = mSelected as Module;
+			return module != null ? Module.findLinkable(module) : null;
 		}
 
 		// buttonEnabled is false when recycling is offered but not possible now

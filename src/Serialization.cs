@@ -8,6 +8,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Xml;
 using UnityEngine;
 
@@ -36,9 +37,13 @@ namespace Planetbase
 			document.Save(mSavePath);
 		}
 
+		// The frame goes beside the save, under the save's own name (the temporary extension dropped)
 		public static void saveScreenshot()
 		{
-			throw new NotImplementedException("save-load");
+			Texture2D screenshot = new Texture2D(Screen.width, Screen.height);
+			screenshot.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+			screenshot.Apply();
+			File.WriteAllBytes(SaveData.getScreenshotPath(Path.ChangeExtension(mSavePath, null)), screenshot.EncodeToPNG());
 		}
 
 		public static XmlNode beginLoad(string file)
@@ -131,6 +136,11 @@ namespace Planetbase
 			return float.Parse(node.InnerText, CultureInfo.InvariantCulture);
 		}
 
+		public static double deserializeDouble(this XmlNode node)
+		{
+			return double.Parse(node.InnerText, CultureInfo.InvariantCulture);
+		}
+
 		public static bool deserializeBool(this XmlNode node)
 		{
 			return node.InnerText == "true";
@@ -165,9 +175,11 @@ namespace Planetbase
 			return values;
 		}
 
+		// Whatever has the saved id: a character, resource, construction, component or ship
 		public static Selectable deserializeSelectable(XmlNode node)
 		{
-			throw new NotImplementedException("save-load");
+			int id = deserializeInt(node);
+			return (Selectable)Character.find(id) ?? (Selectable)Resource.find(id) ?? (Selectable)Construction.find(id) ?? (Selectable)ConstructionComponent.find(id) ?? Ship.find(id);
 		}
 	}
 }

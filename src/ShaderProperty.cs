@@ -14,5 +14,6 @@ namespace Planetbase
 		public const string Plugged = "_Plugged";
 		public const string ScrollTex = "_ScrollTex";
 		public const string SunPos = "_SunPos";
+		public const string Outline = "_Outline";
 	}
 }

@@ -92,7 +92,15 @@ namespace Planetbase
 		{
 			foreach (XmlNode shipNode in node.ChildNodes)
 			{
-				LandingShip.create(Serialization.deserializeType(shipNode), shipNode);
+				string typeName = Serialization.deserializeType(shipNode);
+				if (typeName == typeof(ColonyShip).Name)
+				{
+					new ColonyShip().deserialize(shipNode);
+				}
+				else
+				{
+					LandingShip.create(typeName, shipNode);
+				}
 			}
 		}
 

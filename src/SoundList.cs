@@ -24,6 +24,7 @@ namespace Planetbase
 		public GameSoundDefinition Laser = new GameSoundDefinition("Laser");
 		public GameSoundDefinition Sparks = new GameSoundDefinition("Sparks");
 		public GameSoundDefinition RedAlert = new GameSoundDefinition("RedAlert");
+		public GameSoundDefinition Flee = new GameSoundDefinition("Flee");
 		public GameSoundDefinition ShipAirRelease = new GameSoundDefinition("ShipAirRelease");
 		public GameSoundDefinition ShipEngineTakeOff = new GameSoundDefinition("ShipEngineTakeOff");
 		public GameSoundDefinition ShipEngineLanding = new GameSoundDefinition("ShipEngineLanding");

@@ -48,14 +48,35 @@ namespace Planetbase
 			return mSelectable;
 		}
 
+		public Vector3 getPosition()
+		{
+			return mPosition;
+		}
+
 		public void setPosition(Vector3 position)
 		{
 			mPosition = position;
 		}
 
+		public Location getLocation()
+		{
+			return mLocation;
+		}
+
+		public void setLocation(Location location)
+		{
+			mLocation = location;
+		}
+
 		public void setRadius(float radius)
 		{
 			mRadius = radius;
+		}
+
+		// How near to the selectable, wherever it has gone, counts as arriving (0: the point itself)
+		public float getRadius()
+		{
+			return mRadius;
 		}
 
 		public void setFlag(int flag)

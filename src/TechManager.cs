@@ -23,6 +23,11 @@ namespace Planetbase
 			mOnTech(tech);
 		}
 
+		public bool isAcquired(Tech tech)
+		{
+			return mAcquiredTechs.Contains(tech);
+		}
+
 		public void serialize(XmlNode parent, string name)
 		{
 			XmlNode node = Serialization.createNode(parent, name);

@@ -1158,7 +1158,7 @@ namespace Planetbase
 		public void serialize( XmlNode parent, string name )
 		{
 			var surfaceNode = Serialization.createNode( parent, name, null );
-			Serialization.serializeFloat( surfaceNode, "seed", mSeed );
+			Serialization.serializeInt( surfaceNode, "seed", mSeed );
 		}
 
 		public void deserialize( XmlNode node )

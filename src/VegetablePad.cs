@@ -1,6 +1,6 @@
 /*
- * A growing pad that yields vegetables by itself. Its plants make oxygen by day and use half as
- * much at night.
+ * A growing pad that yields vegetables by itself while its condition holds; biologists tend it. Its
+ * plants make oxygen by day and use half as much at night.
  */
 using System.Collections.Generic;
 
@@ -18,6 +18,8 @@ namespace Planetbase
 			mOxygenGeneration = 2;
 			mProduction = new List<ProductionItem> { new ProductionItem(TypeList<ResourceType, ResourceTypeList>.find<Vegetables>()) };
 			mResourceProductionPeriod = 120.0f;
+			mOperatorSpecialization = TypeList<Specialization, SpecializationList>.find<Biologist>();
+			mConditionDecayTime = 2400.0f;
 		}
 	}
 }

@@ -6,5 +6,16 @@ namespace Planetbase
 {
 	public class VisitorEvent
 	{
+		private VisitorEventType mEventType;
+
+		public VisitorEvent(VisitorEventType eventType)
+		{
+			mEventType = eventType;
+		}
+
+		public VisitorEventType getEventType()
+		{
+			return mEventType;
+		}
 	}
 }

@@ -1,9 +1,14 @@
 /*
- * Visitor event: Fugitives ask the colony for shelter.
+ * Visitor event: Fugitives ask the colony for shelter (a regular ship of travellers).
  */
 namespace Planetbase
 {
 	public class VisitorEventFugitives : VisitorEventType
 	{
+		public VisitorEventFugitives()
+		{
+			mVisitorShipType = VisitorShipType.Travellers;
+			mShipSize = LandingShip.Size.Regular;
+		}
 	}
 }

@@ -1,9 +1,14 @@
 /*
- * Visitor event: Injured miners ask to land for medical help.
+ * Visitor event: Injured miners ask to land for medical help (a regular ship of patients).
  */
 namespace Planetbase
 {
 	public class VisitorEventInjuredMiners : VisitorEventType
 	{
+		public VisitorEventInjuredMiners()
+		{
+			mVisitorShipType = VisitorShipType.Patients;
+			mShipSize = LandingShip.Size.Regular;
+		}
 	}
 }

@@ -3,6 +3,7 @@
  * the ones the player accepts. Radio antennas may pick up transmissions that would be missed.
  */
 using System;
+using System.Collections.Generic;
 using System.Xml;
 using GuiDefinitions;
 
@@ -11,6 +12,15 @@ namespace Planetbase
 	public class VisitorEventManager : Singleton<VisitorEventManager>
 	{
 		private Callback mOnTransmissionClick;
+		private float mTimeToNextEvent = decideNextEventTime();
+
+		// Transmissions heard and not yet accepted
+		private List<VisitorEvent> mEvents = new List<VisitorEvent>();
+
+		private static float decideNextEventTime()
+		{
+			return UnityEngine.Random.Range(5.0f * Util.MinuteInSeconds, 10.0f * Util.MinuteInSeconds);
+		}
 
 		// The callback opens a transmission when its message is clicked.
 		public void init(Callback onTransmissionClick)
@@ -18,14 +28,31 @@ namespace Planetbase
 			mOnTransmissionClick = onTransmissionClick;
 		}
 
+		// A visitor event comes with each period; only a colony with a landing pad is called, and
+		// the transmission is heard as the radio antennas allow.
 		public void update(float timeStep)
 		{
-			throw new NotImplementedException("ships");
+			mTimeToNextEvent -= timeStep;
+			if (mTimeToNextEvent < 0.0f)
+			{
+				mTimeToNextEvent = decideNextEventTime();
+				if (LandingShipManager.findLandingPad() != null && UnityEngine.Random.value < getRadioInterceptionChance())
+				{
+					List<VisitorEventType> eventTypes = TypeList<VisitorEventType, VisitorEventTypeList>.get();
+					VisitorEvent visitorEvent = new VisitorEvent(eventTypes[UnityEngine.Random.Range(0, eventTypes.Count)]);
+					mEvents.Add(visitorEvent);
+					MessageLog.getInstance().addMessage(new Message(StringList.get("message_transmission"), TypeList<ModuleType, ModuleTypeList>.find<ModuleTypeRadioAntenna>().getIcon(), mOnTransmissionClick, visitorEvent, Message.FlagImportant));
+				}
+			}
 		}
 
+		// A transmission is accepted once; its visitors then land as soon as a pad is free.
 		public void onEventAccepted(VisitorEvent visitorEvent)
 		{
-			throw new NotImplementedException("ships");
+			if (mEvents.Remove(visitorEvent))
+			{
+				LandingShipManager.getInstance().addAcceptedEvent(visitorEvent);
+			}
 		}
 
 		// The chance that radio antennas hear a transmission.
@@ -36,12 +63,21 @@ namespace Planetbase
 
 		public void serialize(XmlNode rootNode, string name)
 		{
-			throw new NotImplementedException("save-load");
+			XmlNode node = Serialization.createNode(rootNode, name);
+			Serialization.serializeFloat(node, "time-to-next-event", mTimeToNextEvent);
+			foreach (VisitorEvent visitorEvent in mEvents)
+			{
+				Serialization.serializeString(node, "event", visitorEvent.getEventType().GetType().Name);
+			}
 		}
 
 		public void deserialize(XmlNode node)
 		{
-			throw new NotImplementedException("save-load");
+			mTimeToNextEvent = Serialization.deserializeFloat(node["time-to-next-event"]);
+			foreach (XmlNode child in node.SelectNodes("event"))
+			{
+				mEvents.Add(new VisitorEvent(TypeList<VisitorEventType, VisitorEventTypeList>.find(Serialization.deserializeString(child))));
+			}
 		}
 	}
 }

@@ -1,6 +1,8 @@
 /* Stand-in for the game engine: asset types as plain holders (Texture, Texture2D, TextAsset, AudioClip, Font, Shader).
-   Art is not written: loads answer blank placeholders. */
+   Art is not written: loads answer blank placeholders. Texture2D really encodes PNG (saved screenshots) and reads its size back. */
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Text;
 
 namespace UnityEngine
@@ -14,11 +16,6 @@ namespace UnityEngine
 		public int height { get { return mHeight; } }
 	}
 
-	public enum TextureFormat
-	{
-		Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5
-	}
-
 	public sealed class Texture2D : Texture
 	{
 		private Color[] mPixels;
@@ -28,10 +25,6 @@ namespace UnityEngine
 			mWidth = width;
 			mHeight = height;
 			mPixels = new Color[width * height];
-		}
-
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height)
-		{
 		}
 
 		private static Texture2D sWhite;
@@ -52,7 +45,6 @@ namespace UnityEngine
 		}
 
 		public Color GetPixel(int x, int y) { return mPixels[Mathf.Clamp(y, 0, mHeight - 1) * mWidth + Mathf.Clamp(x, 0, mWidth - 1)]; }
-		public void SetPixel(int x, int y, Color color) { mPixels[y * mWidth + x] = color; }
 		public Color[] GetPixels() { return (Color[])mPixels.Clone(); }
 		public void SetPixels(Color[] colors) { mPixels = (Color[])colors.Clone(); }
 
@@ -69,6 +61,67 @@ namespace UnityEngine
 
 		public void Apply()
 		{
+		}
+
+		// Reads the frame into the texture: the stand-in renders nothing, so the frame is black.
+		public void ReadPixels(Rect source, int destX, int destY)
+		{
+			for (int y = 0; y < (int)source.height; y++)
+			{
+				for (int x = 0; x < (int)source.width; x++)
+				{
+					mPixels[Mathf.Clamp(destY + y, 0, mHeight - 1) * mWidth + Mathf.Clamp(destX + x, 0, mWidth - 1)] = Color.black;
+				}
+			}
+		}
+
+		// A real PNG (8-bit RGBA, rows bottom-up as stored), which LoadImage reads back.
+		public byte[] EncodeToPNG()
+		{
+			MemoryStream raw = new MemoryStream();
+			using (ZLibStream zlib = new ZLibStream(raw, CompressionLevel.Optimal, true))
+			{
+				byte[] row = new byte[1 + mWidth * 4];
+				for (int y = mHeight - 1; y >= 0; y--)
+				{
+					for (int x = 0; x < mWidth; x++)
+					{
+						Color32 c = mPixels[y * mWidth + x];
+						row[1 + x * 4] = c.r;
+						row[2 + x * 4] = c.g;
+						row[3 + x * 4] = c.b;
+						row[4 + x * 4] = c.a;
+					}
+					zlib.Write(row, 0, row.Length);
+				}
+			}
+			MemoryStream png = new MemoryStream();
+			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
+			writeChunk(png, "IHDR", new byte[] { (byte)(mWidth >> 24), (byte)(mWidth >> 16), (byte)(mWidth >> 8), (byte)mWidth,
+				(byte)(mHeight >> 24), (byte)(mHeight >> 16), (byte)(mHeight >> 8), (byte)mHeight, 8, 6, 0, 0, 0 });
+			writeChunk(png, "IDAT", raw.ToArray());
+			writeChunk(png, "IEND", new byte[0]);
+			return png.ToArray();
+		}
+
+		private static void writeChunk(Stream stream, string type, byte[] data)
+		{
+			byte[] body = new byte[4 + data.Length];
+			Encoding.ASCII.GetBytes(type, 0, 4, body, 0);
+			data.CopyTo(body, 4);
+			uint crc = 0xffffffff;
+			foreach (byte b in body)
+			{
+				crc ^= b;
+				for (int k = 0; k < 8; k++)
+				{
+					crc = (crc & 1) != 0 ? 0xedb88320 ^ (crc >> 1) : crc >> 1;
+				}
+			}
+			crc = ~crc;
+			stream.Write(new byte[] { (byte)(data.Length >> 24), (byte)(data.Length >> 16), (byte)(data.Length >> 8), (byte)data.Length }, 0, 4);
+			stream.Write(body, 0, body.Length);
+			stream.Write(new byte[] { (byte)(crc >> 24), (byte)(crc >> 16), (byte)(crc >> 8), (byte)crc }, 0, 4);
 		}
 
 		// Takes the size of a PNG image; its pixels are not decoded (left blank).
@@ -102,7 +155,6 @@ namespace UnityEngine
 		}
 
 		public string text { get { return Encoding.UTF8.GetString(mBytes); } }
-		public byte[] bytes { get { return mBytes; } }
 	}
 
 	public sealed class AudioClip : Object
@@ -118,26 +170,5 @@ namespace UnityEngine
 
 	public sealed class Shader : Object
 	{
-		private static Dictionary<string, int> sIds = new Dictionary<string, int>();
-		internal static List<string> sNames = new List<string>();
-
-		public static Shader Find(string name)
-		{
-			Shader s = new Shader();
-			s.name = name;
-			return s;
-		}
-
-		public static int PropertyToID(string name)
-		{
-			int id;
-			if (!sIds.TryGetValue(name, out id))
-			{
-				id = sNames.Count;
-				sIds[name] = id;
-				sNames.Add(name);
-			}
-			return id;
-		}
 	}
 }

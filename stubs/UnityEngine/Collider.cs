@@ -7,14 +7,8 @@ namespace UnityEngine
 	public abstract class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 
 		public abstract Bounds bounds { get; }
-
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-		{
-			return cast(ray, 0f, maxDistance, out hitInfo) && hitInfo.distance > 0f;
-		}
 
 		// Sweeps a sphere of the radius (0 for a ray); a start inside the grown shape hits at distance 0.
 		internal abstract bool cast(Ray ray, float radius, float maxDistance, out RaycastHit hit);

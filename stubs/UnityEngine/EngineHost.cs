@@ -8,7 +8,8 @@ namespace UnityEngine
 {
 	public static class EngineHost
 	{
-		// One GUI control drawn during OnGUI, in screen coordinates (origin top-left) after group/scroll offsets.
+		// One GUI control drawn during OnGUI, in screen coordinates (origin top-left) after group/scroll offsets;
+		// empty text or tooltip is null.
 		public class GuiControl
 		{
 			public string kind;
@@ -55,7 +56,6 @@ namespace UnityEngine
 		public static void releaseMouse(int button) { Input.sMouseUp.Add(button); Input.sMouseHeld.Remove(button); }
 		public static void pressKey(KeyCode key) { Input.sKeysDown.Add(key); Input.sKeysHeld.Add(key); }
 		public static void releaseKey(KeyCode key) { Input.sKeysUp.Add(key); Input.sKeysHeld.Remove(key); }
-		public static void setAxis(string axis, float value) { Input.sAxes[axis] = value; }
 
 		// Text typed into the first text field drawn in the next frame ("" clears it).
 		public static void typeText(string text) { GUI.sTypedText = text; }
@@ -161,8 +161,8 @@ namespace UnityEngine
 			GuiControl c = new GuiControl();
 			c.kind = kind;
 			c.rect = rect;
-			c.text = content != null ? content.text : null;
-			c.tooltip = content != null ? content.tooltip : null;
+			c.text = content != null && !string.IsNullOrEmpty(content.text) ? content.text : null;
+			c.tooltip = content != null && !string.IsNullOrEmpty(content.tooltip) ? content.tooltip : null;
 			c.image = content != null && content.image != null ? content.image.name : null;
 			c.enabled = GUI.enabled;
 			sGuiControls.Add(c);

@@ -13,18 +13,10 @@ namespace UnityEngine
 
 		public EventType type = EventType.Repaint;
 		public Vector2 mousePosition;
-		public Vector2 delta;
 		public int button;
 		public KeyCode keyCode;
-		public char character;
-		public bool shift;
-		public bool control;
-		public bool alt;
 
 		public static Event current { get { return sCurrent; } set { sCurrent = value; } }
-
-		public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
-		public bool isMouse { get { return type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseMove || type == EventType.MouseDrag; } }
 
 		public void Use()
 		{
@@ -36,10 +28,6 @@ namespace UnityEngine
 		{
 			Event e = new Event();
 			e.mousePosition = GUI.toGui(Input.sMousePosition);
-			e.delta = new Vector2(Input.sMouseDelta.x, -Input.sMouseDelta.y);
-			e.shift = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
-			e.control = Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl);
-			e.alt = Input.GetKey(KeyCode.LeftAlt) || Input.GetKey(KeyCode.RightAlt);
 			if (Input.sMouseDown.Count > 0 || Input.sMouseUp.Count > 0)
 			{
 				e.type = Input.sMouseDown.Count > 0 ? EventType.MouseDown : EventType.MouseUp;

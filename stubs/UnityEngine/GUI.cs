@@ -12,19 +12,16 @@ namespace UnityEngine
 	{
 		private static List<Vector2> sOffsets = new List<Vector2>();
 		private static List<Rect> sClips = new List<Rect>();
-		private static GUISkin sSkin = new GUISkin();
 		private static string sTooltip = "";
 		private static bool sTextFieldDrawn;
 		internal static string sTypedText;
 
 		public static bool enabled = true;
-		public static bool changed;
 		public static int depth;
 		public static Color color = Color.white;
 		public static Color backgroundColor = Color.white;
 		public static Color contentColor = Color.white;
 
-		public static GUISkin skin { get { return sSkin; } set { sSkin = value ?? new GUISkin(); } }
 		public static string tooltip { get { return sTooltip; } set { sTooltip = value; } }
 
 		internal static Vector2 toGui(Vector3 screen)
@@ -39,7 +36,6 @@ namespace UnityEngine
 			sTooltip = "";
 			sTextFieldDrawn = false;
 			enabled = true;
-			changed = false;
 			Event.beginFrame();
 		}
 
@@ -142,8 +138,6 @@ namespace UnityEngine
 		public static void Box(Rect position, Texture image, GUIStyle style) { draw("Box", position, content(image)); }
 
 		public static void DrawTexture(Rect position, Texture image) { draw("Texture", position, content(image)); }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { draw("Texture", position, content(image)); }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { draw("Texture", position, content(image)); }
 
 		// The first text field drawn in a frame takes the text the player typed that frame.
 		public static string TextField(Rect position, string text) { return TextField(position, text, -1, null); }
@@ -157,7 +151,6 @@ namespace UnityEngine
 			if (!sTextFieldDrawn && sTypedText != null && enabled)
 			{
 				text = sTypedText;
-				changed = true;
 			}
 			sTextFieldDrawn = true;
 			if (text != null && maxLength >= 0 && text.Length > maxLength)
@@ -172,7 +165,6 @@ namespace UnityEngine
 		{
 			if (clicked(r))
 			{
-				changed = true;
 				return !value;
 			}
 			return value;
@@ -191,7 +183,6 @@ namespace UnityEngine
 			if (pressedInside(r) && r.width > 0f)
 			{
 				value = leftValue + (rightValue - leftValue) * Mathf.Clamp01((mouse.x - r.x) / r.width);
-				changed = true;
 			}
 			draw("HorizontalSlider", position, content(value.ToString(CultureInfo.InvariantCulture)));
 			return value;

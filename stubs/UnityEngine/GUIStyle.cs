@@ -14,15 +14,8 @@ namespace UnityEngine
 		UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8
 	}
 
-	public enum ScaleMode
-	{
-		StretchToFill = 0, ScaleAndCrop = 1, ScaleToFit = 2
-	}
-
 	public class GUIContent
 	{
-		public static GUIContent none { get { return new GUIContent(); } }
-
 		public string text { get; set; }
 		public Texture image { get; set; }
 		public string tooltip { get; set; }
@@ -84,25 +77,16 @@ namespace UnityEngine
 
 	public sealed class GUIStyle
 	{
-		public static GUIStyle none { get { return new GUIStyle(); } }
-
-		public string name = "";
-		public Font font;
 		public int fontSize;
 		public FontStyle fontStyle;
 		public TextAnchor alignment;
 		public bool wordWrap;
 		public bool richText;
-		public bool stretchWidth = true;
-		public float fixedWidth;
-		public float fixedHeight;
 		public GUIStyleState normal = new GUIStyleState();
 		public GUIStyleState hover = new GUIStyleState();
 		public GUIStyleState active = new GUIStyleState();
-		public GUIStyleState focused = new GUIStyleState();
 		public RectOffset padding = new RectOffset();
 		public RectOffset margin = new RectOffset();
-		public RectOffset border = new RectOffset();
 
 		public GUIStyle()
 		{
@@ -110,23 +94,16 @@ namespace UnityEngine
 
 		public GUIStyle(GUIStyle other)
 		{
-			name = other.name;
-			font = other.font;
 			fontSize = other.fontSize;
 			fontStyle = other.fontStyle;
 			alignment = other.alignment;
 			wordWrap = other.wordWrap;
 			richText = other.richText;
-			stretchWidth = other.stretchWidth;
-			fixedWidth = other.fixedWidth;
-			fixedHeight = other.fixedHeight;
 			normal = other.normal.copy();
 			hover = other.hover.copy();
 			active = other.active.copy();
-			focused = other.focused.copy();
 			padding = other.padding.copy();
 			margin = other.margin.copy();
-			border = other.border.copy();
 		}
 
 		private float charWidth { get { return (fontSize > 0 ? fontSize : 13) * 0.55f; } }
@@ -147,16 +124,12 @@ namespace UnityEngine
 				w += content.image.width;
 				h = Math.Max(h, content.image.height);
 			}
-			return new Vector2(fixedWidth > 0f ? fixedWidth : w + padding.horizontal, fixedHeight > 0f ? fixedHeight : h + padding.vertical);
+			return new Vector2(w + padding.horizontal, h + padding.vertical);
 		}
 
 		// Height of the content in the given width, wrapping lines when wordWrap is set.
 		public float CalcHeight(GUIContent content, float width)
 		{
-			if (fixedHeight > 0f)
-			{
-				return fixedHeight;
-			}
 			float inner = Math.Max(width - padding.horizontal, charWidth);
 			int count = 0;
 			foreach (string line in (content.text ?? "").Split('\n'))
@@ -170,17 +143,5 @@ namespace UnityEngine
 			}
 			return h + padding.vertical;
 		}
-	}
-
-	public sealed class GUISkin : Object
-	{
-		public Font font;
-		public GUIStyle box = new GUIStyle();
-		public GUIStyle label = new GUIStyle();
-		public GUIStyle button = new GUIStyle();
-		public GUIStyle toggle = new GUIStyle();
-		public GUIStyle textField = new GUIStyle();
-		public GUIStyle horizontalSlider = new GUIStyle();
-		public GUIStyle horizontalSliderThumb = new GUIStyle();
 	}
 }

@@ -95,25 +95,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public Component GetComponent(Type type)
-		{
-			foreach (Component c in mComponents)
-			{
-				if (type.IsInstanceOfType(c) && !c.mDestroyed)
-				{
-					return c;
-				}
-			}
-			return null;
-		}
-
-		public T[] GetComponents<T>()
-		{
-			List<T> list = new List<T>();
-			collect(list, false, true);
-			return list.ToArray();
-		}
-
 		public T GetComponentInChildren<T>()
 		{
 			T[] found = GetComponentsInChildren<T>();

@@ -16,10 +16,8 @@ namespace UnityEngine
 		internal static HashSet<KeyCode> sKeysHeld = new HashSet<KeyCode>();
 		internal static HashSet<KeyCode> sKeysDown = new HashSet<KeyCode>();
 		internal static HashSet<KeyCode> sKeysUp = new HashSet<KeyCode>();
-		internal static Dictionary<string, float> sAxes = new Dictionary<string, float>();
 
 		public static Vector3 mousePosition { get { return sMousePosition; } }
-		public static bool anyKey { get { return sKeysHeld.Count > 0 || sMouseHeld.Count > 0; } }
 		public static bool anyKeyDown { get { return sKeysDown.Count > 0 || sMouseDown.Count > 0; } }
 
 		public static bool GetKey(KeyCode key) { return sKeysHeld.Contains(key); }
@@ -29,25 +27,9 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return sMouseDown.Contains(button); }
 		public static bool GetMouseButtonUp(int button) { return sMouseUp.Contains(button); }
 
-		// "Mouse X"/"Mouse Y" follow the mouse movement of this frame; other axes are what the host set (0 by default).
-		public static float GetAxis(string axisName)
-		{
-			if (axisName == "Mouse X")
-			{
-				return sMouseDelta.x * 0.1f;
-			}
-			if (axisName == "Mouse Y")
-			{
-				return sMouseDelta.y * 0.1f;
-			}
-			float value;
-			return sAxes.TryGetValue(axisName, out value) ? value : 0f;
-		}
-
-		public static float GetAxisRaw(string axisName)
-		{
-			return GetAxis(axisName);
-		}
+		// No axis input comes from the player (no wheel, no joystick).
+		public static float GetAxis(string axisName) { return 0f; }
+		public static float GetAxisRaw(string axisName) { return 0f; }
 
 		internal static void beginFrame()
 		{

@@ -6,16 +6,11 @@ namespace UnityEngine
 	public sealed class Mesh : Object
 	{
 		private Vector3[] mVertices = new Vector3[0];
-		private Vector3[] mNormals = new Vector3[0];
-		private Vector2[] mUv = new Vector2[0];
 		private int[] mTriangles = new int[0];
 		private Bounds mBounds;
 
 		public Vector3[] vertices { get { return (Vector3[])mVertices.Clone(); } set { mVertices = (Vector3[])value.Clone(); RecalculateBounds(); } }
-		public Vector3[] normals { get { return (Vector3[])mNormals.Clone(); } set { mNormals = (Vector3[])value.Clone(); } }
-		public Vector2[] uv { get { return (Vector2[])mUv.Clone(); } set { mUv = (Vector2[])value.Clone(); } }
 		public int[] triangles { get { return (int[])mTriangles.Clone(); } set { mTriangles = (int[])value.Clone(); } }
-		public int vertexCount { get { return mVertices.Length; } }
 		public Bounds bounds { get { return mBounds; } set { mBounds = value; } }
 
 		public void RecalculateBounds()
@@ -32,30 +27,15 @@ namespace UnityEngine
 			}
 		}
 
+		// Normals are not kept: nothing reads them back.
 		public void RecalculateNormals()
 		{
-			Vector3[] n = new Vector3[mVertices.Length];
-			for (int i = 0; i + 2 < mTriangles.Length; i += 3)
-			{
-				int a = mTriangles[i], b = mTriangles[i + 1], c = mTriangles[i + 2];
-				Vector3 face = Vector3.Cross(mVertices[b] - mVertices[a], mVertices[c] - mVertices[a]);
-				n[a] += face;
-				n[b] += face;
-				n[c] += face;
-			}
-			for (int i = 0; i < n.Length; i++)
-			{
-				n[i].Normalize();
-			}
-			mNormals = n;
 		}
 
 		// Merges the meshes, each moved by its matrix; bounds cover every source's bounds.
 		public void CombineMeshes(CombineInstance[] combine)
 		{
 			List<Vector3> vertices = new List<Vector3>();
-			List<Vector3> normals = new List<Vector3>();
-			List<Vector2> uv = new List<Vector2>();
 			List<int> triangles = new List<int>();
 			bool any = false;
 			Bounds bounds = new Bounds();
@@ -70,11 +50,6 @@ namespace UnityEngine
 				{
 					vertices.Add(ci.transform.MultiplyPoint3x4(v));
 				}
-				foreach (Vector3 v in ci.mesh.mNormals)
-				{
-					normals.Add(ci.transform.MultiplyVector(v).normalized);
-				}
-				uv.AddRange(ci.mesh.mUv);
 				foreach (int t in ci.mesh.mTriangles)
 				{
 					triangles.Add(t + offset);
@@ -92,8 +67,6 @@ namespace UnityEngine
 				}
 			}
 			mVertices = vertices.ToArray();
-			mNormals = normals.ToArray();
-			mUv = uv.ToArray();
 			mTriangles = triangles.ToArray();
 			mBounds = bounds;
 		}
@@ -102,8 +75,6 @@ namespace UnityEngine
 		{
 			Mesh m = (Mesh)base.cloneAsset();
 			m.mVertices = (Vector3[])mVertices.Clone();
-			m.mNormals = (Vector3[])mNormals.Clone();
-			m.mUv = (Vector2[])mUv.Clone();
 			m.mTriangles = (int[])mTriangles.Clone();
 			return m;
 		}

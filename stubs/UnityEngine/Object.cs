@@ -19,8 +19,6 @@ namespace UnityEngine
 		internal virtual string getName() { return mName; }
 		internal virtual void setName(string value) { mName = value; }
 
-		public int GetInstanceID() { return mId; }
-
 		public static Object Instantiate(Object original)
 		{
 			if (original is GameObject)
@@ -44,18 +42,6 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original) where T : Object
 		{
 			return (T)Instantiate((Object)original);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object clone = Instantiate(original);
-			Transform t = clone is GameObject ? ((GameObject)clone).transform : (clone is Component ? ((Component)clone).transform : null);
-			if (t != null)
-			{
-				t.position = position;
-				t.rotation = rotation;
-			}
-			return clone;
 		}
 
 		// Copy of a non-scene object (material, mesh, texture...); subclasses deep-copy their data.

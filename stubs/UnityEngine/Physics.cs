@@ -26,44 +26,9 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 4;
-		public const int DefaultRaycastLayers = -5;
-		public const int AllLayers = -1;
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
-
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
 			return nearest(cast(ray, 0f, maxDistance, layerMask, false), out hitInfo);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
-		{
-			return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, DefaultRaycastLayers);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
-		{
-			return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-		}
-
-		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, Mathf.Infinity, DefaultRaycastLayers); }
-
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask)
-		{
-			return cast(ray, 0f, maxDistance, layerMask, false).ToArray();
-		}
-
-		// Colliders the sphere already overlaps at the start are not reported.
-		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance, int layerMask)
-		{
-			return nearest(cast(ray, radius, maxDistance, layerMask, false), out hitInfo);
-		}
-
-		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
-		{
-			return SphereCast(new Ray(origin, direction), radius, out hitInfo, maxDistance, layerMask);
 		}
 
 		// Colliders the sphere already overlaps at the start are reported with distance 0.
@@ -71,28 +36,6 @@ namespace UnityEngine
 		{
 			return cast(new Ray(origin, direction), radius, maxDistance, layerMask, true).ToArray();
 		}
-
-		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance, int layerMask)
-		{
-			return cast(ray, radius, maxDistance, layerMask, true).ToArray();
-		}
-
-		public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, AllLayers); }
-
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
-		{
-			List<Collider> found = new List<Collider>();
-			foreach (Collider c in live(layerMask))
-			{
-				if (c.overlaps(position, radius))
-				{
-					found.Add(c);
-				}
-			}
-			return found.ToArray();
-		}
-
-		public static bool CheckSphere(Vector3 position, float radius) { return CheckSphere(position, radius, DefaultRaycastLayers); }
 
 		public static bool CheckSphere(Vector3 position, float radius, int layerMask)
 		{

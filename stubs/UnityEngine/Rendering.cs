@@ -19,7 +19,6 @@ namespace UnityEngine
 
 		public bool enabled = true;
 		public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
-		public bool receiveShadows = true;
 
 		public Material sharedMaterial { get { return mSharedMaterial; } set { mSharedMaterial = value; mOwnMaterial = false; } }
 
@@ -41,9 +40,6 @@ namespace UnityEngine
 				mOwnMaterial = true;
 			}
 		}
-
-		public Material[] sharedMaterials { get { return mSharedMaterial == null ? new Material[0] : new Material[] { mSharedMaterial }; } }
-		public Material[] materials { get { return material == null ? new Material[0] : new Material[] { material }; } }
 
 		// World axis-aligned box of the mesh on this object (a point at the position when there is none).
 		public Bounds bounds
@@ -75,8 +71,6 @@ namespace UnityEngine
 	public sealed class LineRenderer : Renderer
 	{
 		private Vector3[] mPositions = new Vector3[2];
-
-		public bool useWorldSpace = true;
 
 		public void SetVertexCount(int count)
 		{
@@ -183,7 +177,6 @@ namespace UnityEngine
 
 		public AudioClip clip;
 		public float volume = 1f;
-		public float pitch = 1f;
 		public bool loop;
 
 		public bool isPlaying { get { return mPlaying && clip != null && (loop || Time.realtimeSinceStartup - mStartTime < clip.length); } }
@@ -197,14 +190,6 @@ namespace UnityEngine
 		public void Stop()
 		{
 			mPlaying = false;
-		}
-
-		public void PlayOneShot(AudioClip clip)
-		{
-		}
-
-		public void PlayOneShot(AudioClip clip, float volumeScale)
-		{
 		}
 	}
 }

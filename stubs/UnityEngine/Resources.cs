@@ -1,7 +1,8 @@
 /* Stand-in for the game engine: asset loading (Resources). A file under the Resources folder beside the running
-   program (its name without extension = the path) loads as a TextAsset; anything else answers a blank placeholder
-   named after the path: an empty GameObject (prefabs, models), a small blank Texture2D, a silent AudioClip, an empty
-   Material/Mesh/Font. Loading the same path and type again answers the same object. */
+   program (its name without extension = the path) loads as a TextAsset (as a GameObject: a prefab written as text,
+   PrefabFile); anything else answers a blank placeholder
+   named after the path: a GameObject holding only an empty mesh and a blank material (prefabs, models), a small blank
+   Texture2D, a silent AudioClip, an empty Material/Mesh/Font. Loading the same path and type again answers the same object. */
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,10 +45,17 @@ namespace UnityEngine
 				text.name = name;
 				return text;
 			}
+			if (file != null && type == typeof(GameObject))
+			{
+				return PrefabFile.load(file, name);
+			}
 			Object asset = null;
 			if (type == typeof(GameObject) || type == typeof(Object))
 			{
-				asset = new GameObject(name, true);
+				GameObject model = new GameObject(name, true);
+				model.AddComponent<MeshFilter>().sharedMesh = new Mesh();
+				model.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+				asset = model;
 			}
 			else if (type == typeof(Texture2D) || type == typeof(Texture))
 			{

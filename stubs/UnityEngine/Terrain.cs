@@ -81,8 +81,6 @@ namespace UnityEngine
 		}
 
 		public int alphamapResolution { get { return mAlphamapResolution; } set { mAlphamapResolution = Mathf.Clamp(value, 16, 2048); mAlphamaps = null; } }
-		public int alphamapLayers { get { return Math.Max(mSplats.Length, mAlphamaps != null ? mAlphamaps.GetLength(2) : 0); } }
-		public int detailResolution { get { return mDetailResolution; } }
 		public SplatPrototype[] splatPrototypes { get { return mSplats; } set { mSplats = value; } }
 
 		public void SetDetailResolution(int detailResolution, int resolutionPerPatch)
@@ -115,12 +113,6 @@ namespace UnityEngine
 					mHeights[yBase + y, xBase + x] = Mathf.Clamp01(heights[y, x]);
 				}
 			}
-		}
-
-		// Height in world units at a heightmap sample.
-		public float GetHeight(int x, int y)
-		{
-			return mHeights[Mathf.Clamp(y, 0, mHeightmapResolution - 1), Mathf.Clamp(x, 0, mHeightmapResolution - 1)] * size.y;
 		}
 
 		// Height in world units at normalized coordinates (0..1 across the terrain).
@@ -246,7 +238,6 @@ namespace UnityEngine
 		public Texture2D texture;
 		public Texture2D normalMap;
 		public Vector2 tileSize = new Vector2(15f, 15f);
-		public Vector2 tileOffset = Vector2.zero;
 	}
 
 	public enum DetailRenderMode
@@ -257,7 +248,6 @@ namespace UnityEngine
 	public sealed class DetailPrototype
 	{
 		public GameObject prototype;
-		public Texture2D prototypeTexture;
 		public DetailRenderMode renderMode = DetailRenderMode.Grass;
 		public bool usePrototypeMesh;
 		public Color dryColor = new Color(0.8039216f, 0.7372549f, 0.101960786f, 1f);

@@ -12,11 +12,18 @@ namespace Planetbase.Tests
 	{
 		public static void start()
 		{
+			if (GameManager.getInstance() != null && GameManager.getInstance().getGameState() != null)
+			{
+				GameManager.getInstance().getGameState().destroy();
+			}
 			foreach (GameObject o in EngineHost.activeObjects)
 			{
 				Object.Destroy(o);
 			}
 			EngineHost.flushDestroyed();
+			// The scene's camera and sun went with its objects
+			Singleton<CameraManager>.destroyInstance();
+			Singleton<MainLight>.destroyInstance();
 			new GameObject("GameManager").AddComponent<GameManager>();
 			frames(2);
 		}
@@ -34,14 +41,111 @@ namespace Planetbase.Tests
 			return EngineHost.guiControls.Where(c => c.kind == kind).Select(c => c.text ?? c.tooltip ?? c.image).ToArray();
 		}
 
+		// Empties the world the characters live in, outside a game
+		public static void clearWorld()
+		{
+			Character.destroyAll();
+			Interaction.destroyAll();
+			Resource.destroyAll();
+			NavigationGraph.getInterior().clear();
+			NavigationGraph.getExterior().clear();
+			Singleton<MessageLog>.destroyInstance();
+			Random.InitState(1);
+		}
+
+		// Runs the characters' world as GameStateGame's fixed update does, until the condition holds
+		public static void runWorld(System.Func<bool> done, float maxSeconds)
+		{
+			const float timeStep = 0.02f;
+			for (int frame = 0; frame * timeStep < maxSeconds && !done(); ++frame)
+			{
+				NavigationGraph.update();
+				Character.updateAll(timeStep, frame);
+				Resource.updateAll(timeStep, frame);
+				Interaction.updateAll(timeStep);
+			}
+			Assert.True(done());
+		}
+
+		public static Specialization specialization<T>() where T : Specialization
+		{
+			return TypeList<Specialization, SpecializationList>.find<T>();
+		}
+
+		// A flat grid of nodes 2 apart in the graph, each linked to its neighbours
+		public static void grid(NavigationGraph graph, int size)
+		{
+			NavigationNode[,] nodes = new NavigationNode[size, size];
+			for (int x = 0; x < size; ++x)
+			{
+				for (int z = 0; z < size; ++z)
+				{
+					nodes[x, z] = graph.addNode(new Vector3(x * 2.0f, 0.0f, z * 2.0f));
+					if (x > 0)
+					{
+						NavigationNode.link(nodes[x, z], nodes[x - 1, z]);
+					}
+					if (z > 0)
+					{
+						NavigationNode.link(nodes[x, z], nodes[x, z - 1]);
+					}
+				}
+			}
+		}
+
 		public static void press(string name)
 		{
 			EngineHost.GuiControl control = EngineHost.guiControls.Last(c => c.text == name || c.tooltip == name || c.image == name);
-			EngineHost.setMousePosition(control.rect.center.x, Screen.height - control.rect.center.y);
+			click(control.rect.center.x, Screen.height - control.rect.center.y);
+		}
+
+		// A left click at the screen point (origin bottom-left)
+		public static void click(float x, float y)
+		{
+			EngineHost.setMousePosition(x, y);
 			EngineHost.pressMouse(0);
 			frames(1);
 			EngineHost.releaseMouse(0);
 			frames(2);
+		}
+
+		// A left click on the screen point where the camera sees the world position
+		public static void clickAt(Vector3 position)
+		{
+			Vector3 point = Camera.main.WorldToScreenPoint(position);
+			click(point.x, point.y);
+		}
+
+		// A key down this frame, up the next
+		public static void key(KeyCode key)
+		{
+			EngineHost.pressKey(key);
+			frames(1);
+			EngineHost.releaseKey(key);
+			frames(2);
+		}
+
+		// On the location screen, clicks the globe of the planet class (D, F or M), and waits while an
+		// open one turns to its location
+		public static void clickPlanet(char letter)
+		{
+			clickAt(GameObject.Find("Planet (PlanetClass" + letter + ")").transform.position);
+			frames(30);
+		}
+
+		// From the title to a new game on the class D planet, run until the colony ship has landed
+		public static void newGame()
+		{
+			// No characters left by a test outside a game
+			clearWorld();
+			start();
+			press("New Game");
+			clickPlanet('D');
+			press("Start");
+			for (int i = 0; i < 2000 && Character.getCountOfType<Character>() == 0; ++i)
+			{
+				frames(1);
+			}
 		}
 	}
 }
