@@ -93,26 +93,32 @@ namespace Planetbase
 			return character.hasFlag(1);
 		}
 
-		// The nearest damaged buildable this character repairs, can reach and survive at
-		// (an extremely damaged interior construction first)
+		// The nearest damaged buildable this character repairs, can reach and survive at (an extremely
+		// damaged interior construction first)
 		protected Buildable findBuildableToRepair(Character character)
 		{
 			Specialization specialization = character.getSpecialization();
 			Construction urgent = Construction.findExtremelyDamagedInterior(character);
-			if (urgent != null && urgent.isDamaged(specialization))
+			if (canRepair(character, urgent))
 			{
 				return urgent;
 			}
 			Buildable nearest = null;
 			foreach (Buildable buildable in new Buildable[] { Construction.findDamaged(character, specialization), ConstructionComponent.findDamaged(character, specialization) })
 			{
-				if (buildable != null && (buildable.getBuildLocation() != Location.Exterior || buildable.isSurvivable(character)) &&
-					(nearest == null || (buildable.getPosition() - character.getPosition()).sqrMagnitude < (nearest.getPosition() - character.getPosition()).sqrMagnitude))
+				if (canRepair(character, buildable) && (nearest == null || (buildable.getPosition() - character.getPosition()).sqrMagnitude < (nearest.getPosition() - character.getPosition()).sqrMagnitude))
 				{
 					nearest = buildable;
 				}
 			}
 			return nearest;
+		}
+
+		// Damaged for the character's specialization and, when worked on from outside, survivable
+		// there (as InteractionRepairBuildable requires)
+		private static bool canRepair(Character character, Buildable buildable)
+		{
+			return buildable != null && buildable.isDamaged(character.getSpecialization()) && (buildable.getBuildLocation() != Location.Exterior || buildable.isSurvivable(character));
 		}
 	}
 }

@@ -252,14 +252,14 @@ namespace Planetbase
 			}
 		}
 
-		// Stored and embedded units are saved by their slot or container
+		// Stored, embedded and delivered (busy) units are saved by their slot, container or buildable
 		public static void serializeAll(XmlNode parent, string name)
 		{
 			XmlNode node = Serialization.createNode(parent, name);
 			mInmaterialResources.serialize(node, "inmaterial-resources");
 			foreach (Resource resource in mResources)
 			{
-				if (resource.mStorageSlot == null && resource.mContainer == null)
+				if (resource.mStorageSlot == null && resource.mContainer == null && resource.mState != State.Busy)
 				{
 					resource.serialize(node, "resource");
 				}

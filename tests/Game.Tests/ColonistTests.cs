@@ -102,6 +102,31 @@ namespace Planetbase.Tests
 		}
 
 		[Fact]
+		public void eatingComesBeforeStoringWhatIsCarried()
+		{
+			Play.newGame();
+			Play.clearWorld();
+			Module storage = Module.create(new Vector3(1000.0f, 0.0f, 1000.0f), 1, TypeList<ModuleType, ModuleTypeList>.find<ModuleTypeStorage>());
+			storage.onUserPlaced();
+			storage.startBuilding();
+			while (!storage.updateBuild(10.0f))
+			{
+			}
+			storage.setPower(true);
+			storage.getOxygenIndicator().setValue(1.0f);
+			Colonist colonist = new Colonist(find<Worker>(), storage.getPosition(), Location.Interior);
+			colonist.decayIndicator(CharacterIndicator.Nutrition, 0.7f);
+			Resource meal = Resource.create(ResourceTypeList.MealInstance, storage.getPosition(), Location.Interior);
+			colonist.loadResource(meal);
+
+			Play.runWorld(() => meal.isDestroyed(), 15.0f);
+			Resource ore = Resource.create(TypeList<ResourceType, ResourceTypeList>.find<Ore>(), storage.getPosition(), Location.Interior);
+			colonist.loadResource(ore);
+			Play.runWorld(() => ore.getState() == Resource.State.Stored, 15.0f);
+			Construction.destroyAll();
+		}
+
+		[Fact]
 		public void aMinuteIntoAColonyWithNoColonistLeftTheGameIsOverAndSavingOff()
 		{
 			Play.newGame();

@@ -67,6 +67,54 @@ namespace Planetbase.Tests
 			Assert.True(done());
 		}
 
+		// Runs the colony: the characters' world, with the colony's time and the constructions and
+		// their components
+		public static void runColony(System.Func<bool> done, float maxSeconds)
+		{
+			int frame = 0;
+			runWorld(() =>
+			{
+				Singleton<Colony>.getInstance().update(0.02f, 0.02f);
+				Construction.updateAll(0.02f, frame++ & 63);
+				return done();
+			}, maxSeconds);
+		}
+
+		// Placed and built as InteractionBuild builds it, with nothing delivered
+		public static T build<T>(T buildable) where T : Buildable
+		{
+			buildable.onUserPlaced();
+			buildable.startBuilding();
+			while (!buildable.updateBuild(10.0f))
+			{
+			}
+			return buildable;
+		}
+
+		// A built, powered and aired module of the type at the position
+		public static Module module<T>(Vector3 position) where T : ModuleType
+		{
+			Module module = build(Module.create(position, 1, TypeList<ModuleType, ModuleTypeList>.find<T>()));
+			module.setPower(true);
+			module.getOxygenIndicator().setValue(1.0f);
+			return module;
+		}
+
+		// A built component of the type, placed in the module the offset from its centre
+		public static ConstructionComponent component<T>(Module module, Vector3 offset) where T : ComponentType
+		{
+			ConstructionComponent component = ConstructionComponent.create(module, TypeList<ComponentType, ComponentTypeList>.find<T>());
+			component.setPosition(module.getPosition() + offset);
+			module.addComponent(component);
+			return build(component);
+		}
+
+		// A colonist of the specialization in the middle of the module
+		public static Colonist colonist<T>(Module module) where T : Specialization
+		{
+			return new Colonist(specialization<T>(), module.getPosition(), Location.Interior);
+		}
+
 		public static Specialization specialization<T>() where T : Specialization
 		{
 			return TypeList<Specialization, SpecializationList>.find<T>();
@@ -146,6 +194,8 @@ namespace Planetbase.Tests
 			{
 				frames(1);
 			}
+			// The terrain generator reseeds from the clock: the rest of a test runs on a fixed seed
+			Random.seed = 0;
 		}
 	}
 }
