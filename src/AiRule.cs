@@ -114,11 +114,13 @@ namespace Planetbase
 			return nearest;
 		}
 
-		// Damaged for the character's specialization and, when worked on from outside, survivable
-		// there (as InteractionRepairBuildable requires)
+		// Damaged for the character's specialization, on its side or behind a working airlock and,
+		// when worked on from outside, survivable there (as InteractionRepairBuildable requires)
 		private static bool canRepair(Character character, Buildable buildable)
 		{
-			return buildable != null && buildable.isDamaged(character.getSpecialization()) && (buildable.getBuildLocation() != Location.Exterior || buildable.isSurvivable(character));
+			return buildable != null && buildable.isDamaged(character.getSpecialization()) &&
+				(buildable.getLocation() == character.getLocation() || Module.findClosestAirlock(character, buildable.getPosition()) != null) &&
+				(buildable.getBuildLocation() != Location.Exterior || buildable.isSurvivable(character));
 		}
 	}
 }

@@ -616,12 +616,10 @@ namespace Planetbase
 		#endregion
 
 		#region Restoring by others
-		// Hurt, sick or worn, and waiting at a component meanwhile (a healing bed, a repair station)
+		// Hurt or sick (a human), or worn (a bot)
 		public bool needsRestoring()
 		{
-			Interaction interaction = getFirstInteraction();
-			return interaction != null && interaction.getCharacter() == this && interaction.isRestoreStatusInteraction() &&
-				(isStatusSuboptimal(CharacterIndicator.Health) || isStatusSuboptimal(CharacterIndicator.Condition) || mCondition != null);
+			return isStatusSuboptimal(CharacterIndicator.Health) || isStatusSuboptimal(CharacterIndicator.Condition) || mCondition != null;
 		}
 
 		// Heals or repairs by this fraction; true when done: health or integrity full, condition cured

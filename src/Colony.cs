@@ -2,7 +2,6 @@
  * The colony as a whole: its name and place on the planet, how long it has been running, and the
  * figures drawn from all its members (colonists, food, disaster warnings).
  */
-using System;
 using System.Xml;
 
 namespace Planetbase

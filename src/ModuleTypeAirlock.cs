@@ -12,7 +12,7 @@ namespace Planetbase
 			mMaxUsers = 2;
 			mPowerGeneration = -2000;
 			mConditionDecayTime = 28800.0f;
-			mMetalCost = 15;
+			mMetalCost = 10;
 			mBioplasticCost = 5;
 		}
 	}

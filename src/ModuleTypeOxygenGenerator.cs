@@ -14,8 +14,8 @@ namespace Planetbase
 			mWaterGeneration = -5000;
 			mOxygenGeneration = 20;
 			mConditionDecayTime = 28800.0f;
-			mMetalCost = 10;
-			mBioplasticCost = 10;
+			mMetalCost = 6;
+			mBioplasticCost = 6;
 		}
 	}
 }

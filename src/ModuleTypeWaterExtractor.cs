@@ -14,8 +14,8 @@ namespace Planetbase
 			mWaterGeneration = 10000;
 			mConditionDecayTime = 28800.0f;
 			mExteriorNavRadius = 3.0f;
-			mMetalCost = 15;
-			mBioplasticCost = 5;
+			mMetalCost = 6;
+			mBioplasticCost = 4;
 		}
 	}
 }

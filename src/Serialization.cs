@@ -2,10 +2,10 @@
  * XML helpers of the save files. Values are written as child elements holding invariant-culture
  * text, read back from the child node itself; a node may carry the class name of what it saves in
  * its "type" attribute. A save is built in one document between beginSave and endSave, and a load
- * reads one document between beginLoad and endLoad. Callable both as Serialization.x(node, ...) and
- * as node.x(...).
+ * reads one document between beginLoad and endLoad, and the save's screenshot is written beside it.
+ * A saved reference to a selectable is its id. Callable both as Serialization.x(node, ...) and as
+ * node.x(...).
  */
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;

@@ -1,5 +1,5 @@
-// Maintenance: constructions and components wearing down and their repairers, and the injured
-// waiting in a medical bed for a medic.
+// Maintenance: constructions and components wearing down and their repairers, worn bots and the
+// injured restored by engineers and medics, and the condition timers.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -38,53 +38,15 @@ namespace Planetbase.Tests
 			EngineHost.flushDestroyed();
 		}
 
-		private static T build<T>(T buildable) where T : Buildable
+		// A built, powered and aired module of the type, the offset from the site
+		private Module module<T>(float offset = 0.0f) where T : ModuleType
 		{
-			buildable.onUserPlaced();
-			buildable.startBuilding();
-			while (!buildable.updateBuild(10.0f))
-			{
-			}
-			return buildable;
-		}
-
-		// A built, powered and aired module of the type, the offsets from the site
-		private Module module<T>(float x = 0.0f, float z = 0.0f) where T : ModuleType
-		{
-			Module module = build(Module.create(mSite + new Vector3(x, 0.0f, z), 1, TypeList<ModuleType, ModuleTypeList>.find<T>()));
-			module.setPower(true);
-			module.getOxygenIndicator().setValue(1.0f);
-			return module;
-		}
-
-		private static ConstructionComponent component<T>(Module module, Vector3 offset) where T : ComponentType
-		{
-			ConstructionComponent component = ConstructionComponent.create(module, TypeList<ComponentType, ComponentTypeList>.find<T>());
-			component.setPosition(module.getPosition() + offset);
-			module.addComponent(component);
-			return build(component);
-		}
-
-		private static Colonist colonist<T>(Module module) where T : Specialization
-		{
-			return new Colonist(Play.specialization<T>(), module.getPosition(), Location.Interior);
+			return Play.module<T>(mSite + new Vector3(offset, 0.0f, 0.0f));
 		}
 
 		private static Resource resource<T>(Module module) where T : ResourceType
 		{
 			return Resource.create(TypeList<ResourceType, ResourceTypeList>.find<T>(), module.getPosition() + new Vector3(0.0f, 0.0f, 3.0f), Location.Interior);
-		}
-
-		// The characters' world, with the colony's time and the constructions and their components
-		private static void run(Func<bool> done, float maxSeconds)
-		{
-			int frame = 0;
-			Play.runWorld(() =>
-			{
-				Singleton<Colony>.getInstance().update(0.02f, 0.02f);
-				Construction.updateAll(0.02f, frame++ & 63);
-				return done();
-			}, maxSeconds);
 		}
 
 		private static Indicator condition(Selectable selectable)
@@ -96,21 +58,21 @@ namespace Planetbase.Tests
 		public void anEngineerRepairsAWornProcessorAndAMedicHealsAnInjuredWorkerInAMedicalBed()
 		{
 			Module plant = module<ModuleTypeProcessingPlant>();
-			ConstructionComponent processor = component<Processor>(plant, new Vector3(3.0f, 0.0f, 0.0f));
+			ConstructionComponent processor = Play.component<Processor>(plant, new Vector3(3.0f, 0.0f, 0.0f));
 			condition(processor).setValue(0.5f);
-			Colonist engineer = colonist<Engineer>(plant);
+			Colonist engineer = Play.colonist<Engineer>(plant);
 			Module sickBay = module<ModuleTypeSickBay>(20.0f);
-			ConstructionComponent bed = component<MedicalBed>(sickBay, new Vector3(3.0f, 0.0f, 0.0f));
-			Colonist medic = colonist<Medic>(sickBay);
-			Colonist worker = colonist<Worker>(sickBay);
+			ConstructionComponent bed = Play.component<MedicalBed>(sickBay, new Vector3(3.0f, 0.0f, 0.0f));
+			Colonist medic = Play.colonist<Medic>(sickBay);
+			Colonist worker = Play.colonist<Worker>(sickBay);
 			worker.decayIndicator(CharacterIndicator.Health, 0.4f);
 			worker.setCondition(TypeList<ConditionType, ConditionTypeList>.find<ConditionTraumaInjuries>());
 			Resource supplies = resource<MedicalSupplies>(sickBay);
 
-			run(() => worker.getFirstInteraction() is InteractionWaitForHealing && medic.isCarrying(supplies.getResourceType()), 30.0f);
+			Play.runColony(() => worker.getFirstInteraction() is InteractionWaitForHealing && medic.isCarrying(supplies.getResourceType()), 30.0f);
 			Assert.Same(bed, worker.getFirstInteraction().getSelectable());
 			Assert.IsType<InteractionRepairBuildable>(engineer.getFirstInteraction());
-			run(() => !worker.anyInteractions() && !engineer.anyInteractions(), 60.0f);
+			Play.runColony(() => !worker.anyInteractions() && !engineer.anyInteractions(), 60.0f);
 			Assert.True(supplies.isDestroyed());
 			Assert.Null(worker.getCondition());
 			Assert.True(worker.isStatusMaxedOut(CharacterIndicator.Health));
@@ -131,7 +93,7 @@ namespace Planetbase.Tests
 		public void modulesWearOnlyAfter2400SecondsBuiltAndUnusedComponentsAtTheirOwnRate()
 		{
 			Module airlock = module<ModuleTypeAirlock>();
-			ConstructionComponent processor = component<Processor>(module<ModuleTypeProcessingPlant>(20.0f), new Vector3(3.0f, 0.0f, 0.0f));
+			ConstructionComponent processor = Play.component<Processor>(module<ModuleTypeProcessingPlant>(20.0f), new Vector3(3.0f, 0.0f, 0.0f));
 			tick(2300.0f);
 			Assert.Equal(1.0f, condition(airlock).getValue());
 			Assert.True(processor.isDamaged(Play.specialization<Engineer>()));
@@ -147,7 +109,7 @@ namespace Planetbase.Tests
 		private static Module linked(Module module, Module other)
 		{
 			Module.linkModules(module, other, true);
-			build(module.getLink(module.getLinkCount() - 1));
+			Play.build(module.getLink(module.getLinkCount() - 1));
 			other.debugDamage(0.5f);
 			return other;
 		}
@@ -160,10 +122,10 @@ namespace Planetbase.Tests
 			Module far = linked(airlock, module<ModuleTypeCabin>(20.0f));
 			far.debugDamage(0.5f);
 			far.getOxygenIndicator().setValue(0.0f);
-			Colonist engineer = colonist<Engineer>(near);
+			Colonist engineer = Play.colonist<Engineer>(near);
 			Bot constructor = new Bot(Play.specialization<Constructor>(), near.getPosition(), Location.Interior);
 
-			run(() => engineer.getFirstInteraction() != null && constructor.getFirstInteraction() != null, 30.0f);
+			Play.runColony(() => engineer.getFirstInteraction() != null && constructor.getFirstInteraction() != null, 30.0f);
 			Assert.Same(near, engineer.getFirstInteraction().getSelectable());
 			Assert.Same(far, constructor.getFirstInteraction().getSelectable());
 		}
@@ -173,17 +135,32 @@ namespace Planetbase.Tests
 		{
 			Module biodome = module<ModuleTypeBiodome>();
 			biodome.setHasWater(true);
-			ConstructionComponent pad = component<VegetablePad>(biodome, new Vector3(3.0f, 0.0f, 0.0f));
+			ConstructionComponent pad = Play.component<VegetablePad>(biodome, new Vector3(3.0f, 0.0f, 0.0f));
 			condition(pad).setValue(0.5f);
-			Colonist biologist = colonist<Biologist>(biodome);
+			Colonist biologist = Play.colonist<Biologist>(biodome);
 			Resource meal = resource<Meal>(biodome);
 			float time = 0.0f;
-			run(() => (time += 0.02f) > 10.0f, 11.0f);
+			Play.runColony(() => (time += 0.02f) > 10.0f, 11.0f);
 			Assert.False(pad.getFirstInteraction() is InteractionRepairBuildable);
 			Assert.True(condition(pad).getValue() <= 0.5f);
 
 			meal.destroy();
-			run(() => pad.getFirstInteraction() is InteractionRepairBuildable, 10.0f);
+			Play.runColony(() => pad.getFirstInteraction() is InteractionRepairBuildable, 10.0f);
+		}
+
+		[Fact]
+		public void anEngineerFetchesSparesForAWornBotAndRepairsItWhereItIs()
+		{
+			Module cabin = module<ModuleTypeCabin>();
+			Bot carrier = new Bot(Play.specialization<Carrier>(), cabin.getPosition() + new Vector3(2.0f, 0.0f, 0.0f), Location.Interior);
+			carrier.decayIndicator(CharacterIndicator.Condition, 0.5f);
+			Colonist engineer = Play.colonist<Engineer>(cabin);
+			Resource spares = resource<Spares>(cabin);
+
+			Play.runColony(() => engineer.getFirstInteraction() is InteractionRestore, 20.0f);
+			Assert.Same(carrier, engineer.getFirstInteraction().getSelectable());
+			Play.runColony(() => carrier.isStatusMaxedOut(CharacterIndicator.Condition) && spares.isDestroyed(), 30.0f);
+			Assert.Null(Character.findRestoreable(engineer));
 		}
 
 		// A sickness of 20 to 40 seconds
@@ -200,21 +177,19 @@ namespace Planetbase.Tests
 		public void aTimedConditionPassesByItselfInjuriesLastAndTheContagionTimerWindsBack30Seconds()
 		{
 			Module cabin = module<ModuleTypeCabin>();
-			Colonist sick = colonist<Worker>(cabin);
-			Colonist injured = colonist<Worker>(cabin);
+			Colonist sick = Play.colonist<Worker>(cabin);
+			Colonist injured = Play.colonist<Worker>(cabin);
 			sick.setCondition(new Fever());
 			injured.setCondition(TypeList<ConditionType, ConditionTypeList>.find<ConditionTraumaInjuries>());
 			float time = 0.0f;
-			run(() => (time += 0.02f) > 19.0f, 20.0f);
+			Play.runColony(() => (time += 0.02f) > 19.0f, 20.0f);
 			Assert.NotNull(sick.getCondition());
 			Assert.InRange(injured.getCondition().getContagionTime(), 18.9f, 19.1f);
 			injured.getCondition().resetContagionTime();
 			Assert.InRange(injured.getCondition().getContagionTime(), -11.1f, -10.9f);
 
-			run(() => sick.getCondition() == null, 22.0f);
+			Play.runColony(() => sick.getCondition() == null, 22.0f);
 			Assert.NotNull(injured.getCondition());
-			// Nobody goes to heal a colonist who is not waiting in a bed
-			Assert.Null(Character.findRestoreable(colonist<Medic>(cabin)));
 		}
 	}
 }

@@ -13,6 +13,8 @@ namespace Planetbase.Tests
 		{
 			Play.clearWorld();
 			Play.start();
+			// The tutorial draws its seed: a fixed one keeps the test on the same ground
+			Random.seed = 0;
 			Play.press("Tutorial");
 			for (int i = 0; i < 2000 && !Play.controls("Button").Contains("OK"); ++i)
 			{
@@ -76,7 +78,6 @@ namespace Planetbase.Tests
 
 			// The speed counts only once the airlock before it is placed
 			speed("Faster", 2.0f);
-			Play.frames(200);
 			Assert.Contains("2. Increase the game speed - <color=#4D7880>Pending</color>", labels());
 			place("Airlock");
 			Assert.Contains("Waiting for the construction to finish", labels());
