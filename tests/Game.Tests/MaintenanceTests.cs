@@ -10,9 +10,17 @@ namespace Planetbase.Tests
 	// One new game for the class, whose crew leaves: each test brings its own characters
 	public class MaintenanceGame
 	{
+		public readonly Vector3 site;
+
+		// Flat ground 40 from the centre, away from the colony ship
 		public MaintenanceGame()
 		{
 			Play.newGame();
+			Vector3 centre = new Vector3(1000.0f, 0.0f, 1000.0f);
+			Vector3 away = centre - Ship.getFirstOfType<ColonyShip>().getPosition();
+			away.y = 0.0f;
+			site = centre + away.normalized * 40.0f;
+			TerrainGenerator.getInstance().flatten(site, 40.0f, 0.0f);
 		}
 	}
 
@@ -22,11 +30,7 @@ namespace Planetbase.Tests
 
 		public MaintenanceTests(MaintenanceGame game)
 		{
-			Vector3 centre = new Vector3(1000.0f, 0.0f, 1000.0f);
-			Vector3 away = centre - Ship.getFirstOfType<ColonyShip>().getPosition();
-			away.y = 0.0f;
-			mSite = centre + away.normalized * 40.0f;
-			TerrainGenerator.getInstance().flatten(mSite, 40.0f, 0.0f);
+			mSite = game.site;
 			Play.clearWorld();
 		}
 

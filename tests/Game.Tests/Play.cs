@@ -47,6 +47,10 @@ namespace Planetbase.Tests
 			Character.destroyAll();
 			Interaction.destroyAll();
 			Resource.destroyAll();
+			Ship.destroyAll();
+			Construction.destroyAll();
+			Grid.clear();
+			Singleton<IdGenerator>.destroyInstance();
 			NavigationGraph.getInterior().clear();
 			NavigationGraph.getExterior().clear();
 			Singleton<MessageLog>.destroyInstance();
@@ -190,12 +194,22 @@ namespace Planetbase.Tests
 			press("New Game");
 			clickPlanet('D');
 			press("Start");
+			land();
+		}
+
+		// Runs the loading and the landing: the terrain generator reseeds from the clock, so the
+		// landing and the rest of a test run on a fixed seed
+		public static void land()
+		{
+			for (int i = 0; i < 2000 && Ship.getFirstOfType<ColonyShip>() == null; ++i)
+			{
+				frames(1);
+			}
+			Random.seed = 0;
 			for (int i = 0; i < 2000 && Character.getCountOfType<Character>() == 0; ++i)
 			{
 				frames(1);
 			}
-			// The terrain generator reseeds from the clock: the rest of a test runs on a fixed seed
-			Random.seed = 0;
 		}
 	}
 }

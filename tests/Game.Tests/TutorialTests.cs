@@ -16,6 +16,7 @@ namespace Planetbase.Tests
 			// The tutorial draws its seed: a fixed one keeps the test on the same ground
 			Random.seed = 0;
 			Play.press("Tutorial");
+			Play.land();
 			for (int i = 0; i < 2000 && !Play.controls("Button").Contains("OK"); ++i)
 			{
 				Play.frames(1);
@@ -64,7 +65,7 @@ namespace Planetbase.Tests
 			Play.frames(200);
 		}
 
-		[Fact(Skip = "fails in a fresh clone where the landing (clock-seeded) blocks the tutorial's spot; to be mended")]
+		[Fact]
 		public void stagesAdvanceAsThePlayerDoesEachTaskInOrder()
 		{
 			startTutorial();
