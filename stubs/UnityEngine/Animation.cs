@@ -7,18 +7,17 @@ namespace UnityEngine
 {
 	public enum WrapMode
 	{
-		Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8
+		Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8
 	}
 
 	public enum AnimationCullingType
 	{
-		AlwaysAnimate = 0, BasedOnRenderers = 1
+		BasedOnRenderers = 1
 	}
 
 	public sealed class AnimationClip : Object
 	{
 		public float length = 1f;
-		public WrapMode wrapMode;
 	}
 
 	public class TrackedReference
@@ -38,9 +37,7 @@ namespace UnityEngine
 		public float speed = 1f;
 		public float time;
 		public WrapMode wrapMode;
-		public bool enabled { get { return mPlaying; } set { mPlaying = value; } }
 		public float length { get { return mClip.length; } }
-		public AnimationClip clip { get { return mClip; } }
 	}
 
 	public sealed class Animation : Behaviour, IEnumerable
@@ -56,23 +53,6 @@ namespace UnityEngine
 		public bool isPlaying { get { return mStates.Exists(s => s.mPlaying); } }
 
 		public AnimationState this[string name] { get { return mStates.Find(s => s.name == name); } }
-
-		public void AddClip(AnimationClip clip, string newName)
-		{
-			AnimationState state = this[newName];
-			if (state == null)
-			{
-				state = new AnimationState();
-				state.name = newName;
-				mStates.Add(state);
-			}
-			state.mClip = clip;
-			state.wrapMode = clip.wrapMode;
-			if (this.clip == null)
-			{
-				this.clip = clip;
-			}
-		}
 
 		public int GetClipCount() { return mStates.Count; }
 
@@ -100,11 +80,6 @@ namespace UnityEngine
 		}
 
 		public void CrossFade(string animation)
-		{
-			Play(animation);
-		}
-
-		public void CrossFade(string animation, float fadeLength)
 		{
 			Play(animation);
 		}

@@ -1,4 +1,4 @@
-/* Stand-in for the game engine: the running application (Application): where to save, and quitting. */
+/* Stand-in for the game engine: the running application (Application): where to save. */
 namespace UnityEngine
 {
 	public static class Application
@@ -6,11 +6,5 @@ namespace UnityEngine
 		internal static string sPersistentDataPath = "";
 
 		public static string persistentDataPath { get { return sPersistentDataPath; } }
-		public static bool isEditor { get { return false; } }
-
-		public static void Quit()
-		{
-			EngineHost.sQuit = true;
-		}
 	}
 }

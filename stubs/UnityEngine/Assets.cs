@@ -1,4 +1,4 @@
-/* Stand-in for the game engine: asset types as plain holders (Texture, Texture2D, TextAsset, AudioClip, Font, Shader).
+/* Stand-in for the game engine: asset types as plain holders (Texture, Texture2D, TextAsset, AudioClip, Shader).
    Art is not written: loads answer blank placeholders. Texture2D really encodes PNG (saved screenshots) and reads its size back. */
 using System.Collections.Generic;
 using System.IO;
@@ -162,10 +162,6 @@ namespace UnityEngine
 		internal float mLength = 1f;
 
 		public float length { get { return mLength; } }
-	}
-
-	public sealed class Font : Object
-	{
 	}
 
 	public sealed class Shader : Object

@@ -1,5 +1,5 @@
-/* Stand-in for the game engine: collision shapes (Collider, BoxCollider, SphereCollider, CapsuleCollider,
-   TerrainCollider over a TerrainData heightfield) and their ray / sphere-sweep / overlap tests used by Physics. */
+/* Stand-in for the game engine: collision shapes (Collider, BoxCollider, TerrainCollider over a TerrainData heightfield)
+   and their ray / sphere-sweep / overlap tests used by Physics. */
 using System;
 
 namespace UnityEngine
@@ -23,11 +23,6 @@ namespace UnityEngine
 			}
 			hit = t < 0f ? new RaycastHit(this, 0f, ray.origin, -ray.direction) : new RaycastHit(this, t, ray.GetPoint(t) - normal * radius, normal);
 			return true;
-		}
-
-		protected static float maxAbs(Vector3 v)
-		{
-			return Math.Max(Math.Abs(v.x), Math.Max(Math.Abs(v.y), Math.Abs(v.z)));
 		}
 
 		internal static Vector3 abs(Vector3 v)
@@ -79,125 +74,6 @@ namespace UnityEngine
 			Vector3 lo = center - abs(size) * 0.5f, hi = center + abs(size) * 0.5f;
 			Vector3 clamped = new Vector3(Mathf.Clamp(p.x, lo.x, hi.x), Mathf.Clamp(p.y, lo.y, hi.y), Mathf.Clamp(p.z, lo.z, hi.z));
 			return (transform.TransformPoint(clamped) - c).magnitude <= radius;
-		}
-	}
-
-	public sealed class SphereCollider : Collider
-	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f;
-
-		private Vector3 worldCenter { get { return transform.TransformPoint(center); } }
-		private float worldRadius { get { return radius * maxAbs(transform.lossyScale); } }
-
-		public override Bounds bounds { get { return new Bounds(worldCenter, Vector3.one * worldRadius * 2f); } }
-
-		internal override bool cast(Ray ray, float r, float maxDistance, out RaycastHit hit)
-		{
-			float t = Physics.raySphere(ray, worldCenter, worldRadius + r);
-			Vector3 normal = float.IsNaN(t) ? Vector3.zero : (ray.GetPoint(t) - worldCenter).normalized;
-			return finish(ray, r, maxDistance, t, normal, out hit);
-		}
-
-		internal override bool overlaps(Vector3 c, float r)
-		{
-			return (c - worldCenter).magnitude <= worldRadius + r;
-		}
-	}
-
-	public sealed class CapsuleCollider : Collider
-	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f;
-		public float height = 2f;
-		public int direction = 1;
-
-		// World segment end points and radius.
-		private void shape(out Vector3 a, out Vector3 b, out float r)
-		{
-			Vector3 axis = direction == 0 ? Vector3.right : (direction == 1 ? Vector3.up : Vector3.forward);
-			Vector3 s = abs(transform.lossyScale);
-			float axisScale = direction == 0 ? s.x : (direction == 1 ? s.y : s.z);
-			r = radius * (direction == 0 ? Math.Max(s.y, s.z) : (direction == 1 ? Math.Max(s.x, s.z) : Math.Max(s.x, s.y)));
-			float half = Math.Max(height * 0.5f * axisScale - r, 0f);
-			Vector3 c = transform.TransformPoint(center);
-			Vector3 u = (transform.rotation * axis).normalized;
-			a = c - u * half;
-			b = c + u * half;
-		}
-
-		public override Bounds bounds
-		{
-			get
-			{
-				Vector3 a, b;
-				float r;
-				shape(out a, out b, out r);
-				Bounds bounds = new Bounds(a, Vector3.one * r * 2f);
-				bounds.Encapsulate(new Bounds(b, Vector3.one * r * 2f));
-				return bounds;
-			}
-		}
-
-		private static Vector3 closest(Vector3 p, Vector3 a, Vector3 b)
-		{
-			Vector3 ab = b - a;
-			float len2 = ab.sqrMagnitude;
-			return len2 < 1e-12f ? a : a + ab * Mathf.Clamp01(Vector3.Dot(p - a, ab) / len2);
-		}
-
-		internal override bool cast(Ray ray, float sweep, float maxDistance, out RaycastHit hit)
-		{
-			Vector3 a, b;
-			float r;
-			shape(out a, out b, out r);
-			r += sweep;
-			float best = float.NaN;
-			if ((closest(ray.origin, a, b) - ray.origin).magnitude <= r)
-			{
-				best = -1f;
-			}
-			else
-			{
-				foreach (Vector3 end in new Vector3[] { a, b })
-				{
-					float t = Physics.raySphere(ray, end, r);
-					if (!float.IsNaN(t) && (float.IsNaN(best) || t < best))
-					{
-						best = t;
-					}
-				}
-				Vector3 ab = b - a;
-				float len = ab.magnitude;
-				if (len > 1e-6f)
-				{
-					Vector3 u = ab / len;
-					Vector3 oa = ray.origin - a;
-					Vector3 dp = ray.direction - u * Vector3.Dot(ray.direction, u);
-					Vector3 op = oa - u * Vector3.Dot(oa, u);
-					float qa = dp.sqrMagnitude, qb = 2f * Vector3.Dot(op, dp), qc = op.sqrMagnitude - r * r;
-					float disc = qb * qb - 4f * qa * qc;
-					if (qa > 1e-12f && disc >= 0f)
-					{
-						float t = (-qb - (float)Math.Sqrt(disc)) / (2f * qa);
-						float s = Vector3.Dot(oa + ray.direction * t, u);
-						if (t >= 0f && s >= 0f && s <= len && (float.IsNaN(best) || t < best))
-						{
-							best = t;
-						}
-					}
-				}
-			}
-			Vector3 normal = float.IsNaN(best) || best < 0f ? Vector3.zero : (ray.GetPoint(best) - closest(ray.GetPoint(best), a, b)).normalized;
-			return finish(ray, sweep, maxDistance, best, normal, out hit);
-		}
-
-		internal override bool overlaps(Vector3 c, float radius)
-		{
-			Vector3 a, b;
-			float r;
-			shape(out a, out b, out r);
-			return (closest(c, a, b) - c).magnitude <= r + radius;
 		}
 	}
 

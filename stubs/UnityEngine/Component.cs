@@ -12,16 +12,11 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return mGameObject; } }
 		public Transform transform { get { return mGameObject.mTransform; } }
-		public string tag { get { return mGameObject.tag; } set { mGameObject.tag = value; } }
 
 		internal override string getName() { return mGameObject.name; }
 		internal override void setName(string value) { mGameObject.name = value; }
 
-		public bool CompareTag(string tag) { return mGameObject.CompareTag(tag); }
 		public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
-		public T GetComponentInChildren<T>() { return mGameObject.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>() { return mGameObject.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
 
 		// Called right after the component is attached by AddComponent.
 		internal virtual void onAdded()

@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	public static class EngineHost
 	{
-		// One GUI control drawn during OnGUI, in screen coordinates (origin top-left) after group/scroll offsets;
+		// One GUI control drawn during OnGUI, in screen coordinates (origin top-left) after scroll-view offsets;
 		// empty text or tooltip is null.
 		public class GuiControl
 		{
@@ -27,12 +27,12 @@ namespace UnityEngine
 		internal static List<Camera> sCameras = new List<Camera>();
 		internal static List<Animation> sAnimations = new List<Animation>();
 		internal static List<GuiControl> sGuiControls = new List<GuiControl>();
-		internal static bool sQuit;
 
 		// Receives every log line: (kind "Log"/"Warning"/"Error"/"Exception", message). Default: the console.
 		public static Action<string, string> logHandler = (kind, message) => Console.WriteLine(kind == "Log" ? message : kind + ": " + message);
 
-		public static bool quitRequested { get { return sQuit; } }
+		// The game never asks to quit (Application.Quit is not part of the stand-in), so this stays false.
+		public static bool quitRequested { get { return false; } }
 		public static IList<GuiControl> guiControls { get { return sGuiControls.AsReadOnly(); } }
 		public static int frame { get { return Time.sFrameCount; } }
 

@@ -4,7 +4,7 @@ namespace UnityEngine
 {
 	public enum EventType
 	{
-		MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8, Ignore = 11, Used = 12
+		MouseDown = 0, MouseUp = 1, MouseDrag = 3, KeyDown = 4, Repaint = 7, Used = 12
 	}
 
 	public sealed class Event
@@ -12,7 +12,6 @@ namespace UnityEngine
 		private static Event sCurrent = new Event();
 
 		public EventType type = EventType.Repaint;
-		public Vector2 mousePosition;
 		public int button;
 		public KeyCode keyCode;
 
@@ -27,7 +26,6 @@ namespace UnityEngine
 		internal static void beginFrame()
 		{
 			Event e = new Event();
-			e.mousePosition = GUI.toGui(Input.sMousePosition);
 			if (Input.sMouseDown.Count > 0 || Input.sMouseUp.Count > 0)
 			{
 				e.type = Input.sMouseDown.Count > 0 ? EventType.MouseDown : EventType.MouseUp;

@@ -17,10 +17,7 @@ namespace UnityEngine
 		internal static string sTypedText;
 
 		public static bool enabled = true;
-		public static int depth;
 		public static Color color = Color.white;
-		public static Color backgroundColor = Color.white;
-		public static Color contentColor = Color.white;
 
 		public static string tooltip { get { return sTooltip; } set { sTooltip = value; } }
 
@@ -105,44 +102,19 @@ namespace UnityEngine
 		private static GUIContent content(string text) { return new GUIContent(text); }
 		private static GUIContent content(Texture image) { return new GUIContent(image); }
 
-		public static bool Button(Rect position, string text) { return clicked(draw("Button", position, content(text))); }
-		public static bool Button(Rect position, GUIContent content) { return clicked(draw("Button", position, content)); }
-		public static bool Button(Rect position, Texture image) { return clicked(draw("Button", position, content(image))); }
 		public static bool Button(Rect position, string text, GUIStyle style) { return clicked(draw("Button", position, content(text))); }
 		public static bool Button(Rect position, GUIContent content, GUIStyle style) { return clicked(draw("Button", position, content)); }
-		public static bool Button(Rect position, Texture image, GUIStyle style) { return clicked(draw("Button", position, content(image))); }
-
-		// True every frame the left button is held after going down inside it, while the mouse is inside.
-		private static bool repeat(Rect r)
-		{
-			return pressedInside(r) && inside(r, mouse);
-		}
-
-		public static bool RepeatButton(Rect position, string text) { return repeat(draw("RepeatButton", position, content(text))); }
-		public static bool RepeatButton(Rect position, GUIContent content) { return repeat(draw("RepeatButton", position, content)); }
-		public static bool RepeatButton(Rect position, string text, GUIStyle style) { return repeat(draw("RepeatButton", position, content(text))); }
-		public static bool RepeatButton(Rect position, GUIContent content, GUIStyle style) { return repeat(draw("RepeatButton", position, content)); }
 
 		public static void Label(Rect position, string text) { draw("Label", position, content(text)); }
-		public static void Label(Rect position, GUIContent content) { draw("Label", position, content); }
-		public static void Label(Rect position, Texture image) { draw("Label", position, content(image)); }
 		public static void Label(Rect position, string text, GUIStyle style) { draw("Label", position, content(text)); }
 		public static void Label(Rect position, GUIContent content, GUIStyle style) { draw("Label", position, content); }
-		public static void Label(Rect position, Texture image, GUIStyle style) { draw("Label", position, content(image)); }
 
 		public static void Box(Rect position, string text) { draw("Box", position, content(text)); }
-		public static void Box(Rect position, GUIContent content) { draw("Box", position, content); }
-		public static void Box(Rect position, Texture image) { draw("Box", position, content(image)); }
-		public static void Box(Rect position, string text, GUIStyle style) { draw("Box", position, content(text)); }
-		public static void Box(Rect position, GUIContent content, GUIStyle style) { draw("Box", position, content); }
-		public static void Box(Rect position, Texture image, GUIStyle style) { draw("Box", position, content(image)); }
 
 		public static void DrawTexture(Rect position, Texture image) { draw("Texture", position, content(image)); }
 
 		// The first text field drawn in a frame takes the text the player typed that frame.
-		public static string TextField(Rect position, string text) { return TextField(position, text, -1, null); }
 		public static string TextField(Rect position, string text, GUIStyle style) { return TextField(position, text, -1, style); }
-		public static string TextField(Rect position, string text, int maxLength) { return TextField(position, text, maxLength, null); }
 
 		public static string TextField(Rect position, string text, int maxLength, GUIStyle style)
 		{
@@ -161,64 +133,11 @@ namespace UnityEngine
 			return text;
 		}
 
-		private static bool toggle(Rect r, bool value)
-		{
-			if (clicked(r))
-			{
-				return !value;
-			}
-			return value;
-		}
-
-		public static bool Toggle(Rect position, bool value, string text) { return toggle(draw("Toggle", position, content(text)), value); }
-		public static bool Toggle(Rect position, bool value, GUIContent content) { return toggle(draw("Toggle", position, content), value); }
-		public static bool Toggle(Rect position, bool value, Texture image) { return toggle(draw("Toggle", position, content(image)), value); }
-		public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return toggle(draw("Toggle", position, content(text)), value); }
-		public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { return toggle(draw("Toggle", position, content), value); }
-		public static bool Toggle(Rect position, bool value, Texture image, GUIStyle style) { return toggle(draw("Toggle", position, content(image)), value); }
-
-		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
-		{
-			Rect r = new Rect(position.x + offset.x, position.y + offset.y, position.width, position.height);
-			if (pressedInside(r) && r.width > 0f)
-			{
-				value = leftValue + (rightValue - leftValue) * Mathf.Clamp01((mouse.x - r.x) / r.width);
-			}
-			draw("HorizontalSlider", position, content(value.ToString(CultureInfo.InvariantCulture)));
-			return value;
-		}
-
-		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue, GUIStyle slider, GUIStyle thumb)
-		{
-			return HorizontalSlider(position, value, leftValue, rightValue);
-		}
-
-		// Later controls are placed relative to the group and only react inside it.
-		public static void BeginGroup(Rect position)
-		{
-			push(position, new Vector2(position.x, position.y));
-		}
-
-		public static void BeginGroup(Rect position, GUIStyle style)
-		{
-			BeginGroup(position);
-		}
-
-		public static void EndGroup()
-		{
-			pop();
-		}
-
 		// The scroll position stays where the game puts it (there is no wheel input).
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect)
 		{
 			push(position, new Vector2(position.x - scrollPosition.x - viewRect.x, position.y - scrollPosition.y - viewRect.y));
 			return scrollPosition;
-		}
-
-		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical)
-		{
-			return BeginScrollView(position, scrollPosition, viewRect);
 		}
 
 		public static void EndScrollView()

@@ -37,7 +37,6 @@ namespace UnityEngine
 			}
 		}
 
-		public GameObject gameObject { get { return this; } }
 		public Transform transform { get { return mTransform; } }
 		public string tag { get { return mTag; } set { mTag = value; } }
 		public bool activeSelf { get { return mActiveSelf; } }

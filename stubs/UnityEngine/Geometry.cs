@@ -67,12 +67,6 @@ namespace UnityEngine
 			mExtents = (hi - lo) * 0.5f;
 		}
 
-		public void Encapsulate(Bounds b)
-		{
-			Encapsulate(b.min);
-			Encapsulate(b.max);
-		}
-
 		// Slab test; a ray starting inside reports distance 0 (as the engine does).
 		public bool IntersectRay(Ray ray, out float distance)
 		{

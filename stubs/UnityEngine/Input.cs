@@ -18,17 +18,13 @@ namespace UnityEngine
 		internal static HashSet<KeyCode> sKeysUp = new HashSet<KeyCode>();
 
 		public static Vector3 mousePosition { get { return sMousePosition; } }
-		public static bool anyKeyDown { get { return sKeysDown.Count > 0 || sMouseDown.Count > 0; } }
 
 		public static bool GetKey(KeyCode key) { return sKeysHeld.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return sKeysDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return sKeysUp.Contains(key); }
 		public static bool GetMouseButton(int button) { return sMouseHeld.Contains(button); }
-		public static bool GetMouseButtonDown(int button) { return sMouseDown.Contains(button); }
 		public static bool GetMouseButtonUp(int button) { return sMouseUp.Contains(button); }
 
 		// No axis input comes from the player (no wheel, no joystick).
-		public static float GetAxis(string axisName) { return 0f; }
 		public static float GetAxisRaw(string axisName) { return 0f; }
 
 		internal static void beginFrame()

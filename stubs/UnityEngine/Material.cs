@@ -7,11 +7,8 @@ namespace UnityEngine
 	{
 		private Dictionary<string, object> mProperties = new Dictionary<string, object>();
 
-		public Shader shader;
-
 		public Material(Shader shader)
 		{
-			this.shader = shader;
 		}
 
 		private T get<T>(string name, T fallback)

@@ -70,11 +70,6 @@ namespace UnityEngine
 			return ReferenceEquals(o, null) || o.mDestroyed;
 		}
 
-		public static implicit operator bool(Object o)
-		{
-			return !isNull(o);
-		}
-
 		public static bool operator ==(Object a, Object b)
 		{
 			bool an = isNull(a), bn = isNull(b);

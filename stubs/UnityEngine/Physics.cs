@@ -13,7 +13,6 @@ namespace UnityEngine
 		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Collider collider { get { return mCollider; } }
-		public Transform transform { get { return mCollider != null ? mCollider.transform : null; } }
 
 		internal RaycastHit(Collider collider, float distance, Vector3 point, Vector3 normal) : this()
 		{
@@ -105,25 +104,6 @@ namespace UnityEngine
 				b.Encapsulate(t.TransformPoint(new Vector3((i & 1) != 0 ? hi.x : lo.x, (i & 2) != 0 ? hi.y : lo.y, (i & 4) != 0 ? hi.z : lo.z)));
 			}
 			return b;
-		}
-
-		// Entry distance of a ray into a sphere (negative when starting inside), or NaN when missed.
-		internal static float raySphere(Ray ray, Vector3 center, float radius)
-		{
-			Vector3 oc = ray.origin - center;
-			float b = Vector3.Dot(oc, ray.direction);
-			float c = oc.sqrMagnitude - radius * radius;
-			float disc = b * b - c;
-			if (disc < 0f)
-			{
-				return float.NaN;
-			}
-			float s = (float)Math.Sqrt(disc);
-			if (-b + s < 0f)
-			{
-				return float.NaN;
-			}
-			return c <= 0f ? -1f : -b - s;
 		}
 	}
 }

@@ -6,7 +6,7 @@ namespace UnityEngine.Rendering
 {
 	public enum ShadowCastingMode
 	{
-		Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3
+		Off = 0, On = 1
 	}
 }
 
@@ -130,17 +130,17 @@ namespace UnityEngine
 
 	public enum LightType
 	{
-		Spot = 0, Directional = 1, Point = 2, Area = 3
+		Point = 2
 	}
 
 	public enum LightRenderMode
 	{
-		Auto = 0, ForcePixel = 1, ForceVertex = 2
+		ForceVertex = 2
 	}
 
 	public enum LightShadows
 	{
-		None = 0, Hard = 1, Soft = 2
+		Hard = 1
 	}
 
 	public sealed class Light : Behaviour
@@ -162,10 +162,7 @@ namespace UnityEngine
 		public float playbackSpeed = 1f;
 		public bool enableEmission = true;
 
-		public bool isPlaying { get { return mPlaying; } }
-
 		public bool IsAlive() { return mPlaying; }
-		public void Play() { mPlaying = true; }
 		public void Stop() { mPlaying = false; }
 	}
 
@@ -185,11 +182,6 @@ namespace UnityEngine
 		{
 			mPlaying = true;
 			mStartTime = Time.realtimeSinceStartup;
-		}
-
-		public void Stop()
-		{
-			mPlaying = false;
 		}
 	}
 }

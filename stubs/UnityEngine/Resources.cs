@@ -2,7 +2,7 @@
    program (its name without extension = the path) loads as a TextAsset (as a GameObject: a prefab written as text,
    PrefabFile); anything else answers a blank placeholder
    named after the path: a GameObject holding only an empty mesh and a blank material (prefabs, models), a small blank
-   Texture2D, a silent AudioClip, an empty Material/Mesh/Font. Loading the same path and type again answers the same object. */
+   Texture2D, a silent AudioClip, an empty Material/Mesh. Loading the same path and type again answers the same object. */
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,11 +12,6 @@ namespace UnityEngine
 	public static class Resources
 	{
 		private static Dictionary<string, Object> sCache = new Dictionary<string, Object>();
-
-		public static Object Load(string path)
-		{
-			return Load(path, guessType(path));
-		}
 
 		public static T Load<T>(string path) where T : Object
 		{
@@ -73,10 +68,6 @@ namespace UnityEngine
 			{
 				asset = new Mesh();
 			}
-			else if (type == typeof(Font))
-			{
-				asset = new Font();
-			}
 			if (asset != null)
 			{
 				asset.name = name;
@@ -99,29 +90,6 @@ namespace UnityEngine
 				}
 			}
 			return null;
-		}
-
-		// An untyped load: a file found is text; otherwise the folder names hint at the kind of art, else a prefab.
-		private static Type guessType(string path)
-		{
-			string p = path.ToLowerInvariant();
-			if (findFile(path) != null)
-			{
-				return typeof(TextAsset);
-			}
-			if (p.Contains("texture") || p.Contains("icon") || p.StartsWith("terrain/"))
-			{
-				return typeof(Texture2D);
-			}
-			if (p.Contains("sound") || p.Contains("audio") || p.Contains("music"))
-			{
-				return typeof(AudioClip);
-			}
-			if (p.Contains("material"))
-			{
-				return typeof(Material);
-			}
-			return typeof(GameObject);
 		}
 	}
 }

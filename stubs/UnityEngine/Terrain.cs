@@ -9,7 +9,7 @@ namespace UnityEngine
 	{
 		public enum MaterialType
 		{
-			BuiltInStandard = 0, BuiltInLegacyDiffuse = 1, BuiltInLegacySpecular = 2, Custom = 3
+			Custom = 3
 		}
 
 		public TerrainData terrainData;
@@ -25,13 +25,6 @@ namespace UnityEngine
 		public void SetNeighbors(Terrain left, Terrain top, Terrain right, Terrain bottom)
 		{
 			mNeighbors = new Terrain[] { left, top, right, bottom };
-		}
-
-		// Height of the surface under a world position, relative to the terrain's position.
-		public float SampleHeight(Vector3 worldPosition)
-		{
-			Vector3 p = worldPosition - transform.position;
-			return terrainData.localHeight(p.x, p.z);
 		}
 
 		// A terrain object including its collider.
@@ -242,7 +235,7 @@ namespace UnityEngine
 
 	public enum DetailRenderMode
 	{
-		GrassBillboard = 0, VertexLit = 1, Grass = 2
+		VertexLit = 1, Grass = 2
 	}
 
 	public sealed class DetailPrototype

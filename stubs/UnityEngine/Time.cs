@@ -5,26 +5,19 @@ namespace UnityEngine
 	{
 		internal static int sFrameCount;
 		private static float sUnscaledTime;
-		private static float sTime;
 		private static float sDeltaTime;
 		private static float sTimeScale = 1f;
 		private static float sFixedDeltaTime = 0.02f;
 
 		public static float deltaTime { get { return sDeltaTime; } }
-		public static float unscaledDeltaTime { get { return sFrameCount > 0 ? sFixedDeltaTime : 0f; } }
 		public static float fixedDeltaTime { get { return sFixedDeltaTime; } set { sFixedDeltaTime = value; } }
-		public static float timeScale { get { return sTimeScale; } set { sTimeScale = value; } }
-		public static float time { get { return sTime; } }
-		public static float unscaledTime { get { return sUnscaledTime; } }
 		public static float realtimeSinceStartup { get { return sUnscaledTime; } }
-		public static int frameCount { get { return sFrameCount; } }
 
 		internal static void beginFrame()
 		{
 			sFrameCount++;
 			sDeltaTime = sFixedDeltaTime * sTimeScale;
 			sUnscaledTime += sFixedDeltaTime;
-			sTime += sDeltaTime;
 		}
 	}
 }
