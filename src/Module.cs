@@ -2990,7 +2990,7 @@ namespace Planetbase
         }
         public static List<Module> getCategoryModules(Category category)
         {
-            return mModuleCategories[(int)category];
+            return mModuleCategories[(int)category] ?? new List<Module>();
         }
 
         public static int getModuleCount()

@@ -12,8 +12,8 @@ namespace Planetbase
 			mMaxUsers = 2;
 			mPowerGeneration = -2000;
 			mConditionDecayTime = 28800.0f;
-			mMetalCost = 10;
-			mBioplasticCost = 5;
+			mMetalCost = 4;
+			mBioplasticCost = 2;
 		}
 	}
 }

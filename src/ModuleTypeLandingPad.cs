@@ -17,8 +17,8 @@ namespace Planetbase
 			mConditionDecayTime = 28800.0f;
 			mExteriorNavRadius = 8.0f;
 			mPrestige = 2;
-			mMetalCost = 30;
-			mBioplasticCost = 10;
+			mMetalCost = 4;
+			mBioplasticCost = 4;
 		}
 	}
 }

@@ -17,8 +17,8 @@ namespace Planetbase
 			mPowerGeneration = -5000;
 			mConditionDecayTime = 28800.0f;
 			mExteriorNavRadius = 2.0f;
-			mMetalCost = 20;
-			mBioplasticCost = 5;
+			mMetalCost = 2;
+			mBioplasticCost = 1;
 		}
 	}
 }

@@ -14,8 +14,8 @@ namespace Planetbase
 			mWaterGeneration = -5000;
 			mOxygenGeneration = 20;
 			mConditionDecayTime = 28800.0f;
-			mMetalCost = 6;
-			mBioplasticCost = 6;
+			mMetalCost = 3;
+			mBioplasticCost = 2;
 		}
 	}
 }

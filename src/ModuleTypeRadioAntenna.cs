@@ -16,8 +16,8 @@ namespace Planetbase
 			mConditionDecayTime = 28800.0f;
 			mExteriorNavRadius = 2.0f;
 			mPrestige = 1;
-			mMetalCost = 20;
-			mBioplasticCost = 10;
+			mMetalCost = 8;
+			mBioplasticCost = 6;
 		}
 	}
 }

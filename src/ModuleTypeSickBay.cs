@@ -17,8 +17,8 @@ namespace Planetbase
 			mConditionDecayTime = 28800.0f;
 			mComponentTypeClasses = new Type[] { typeof(MedicalBed) };
 			mPrestige = 2;
-			mMetalCost = 10;
-			mBioplasticCost = 15;
+			mMetalCost = 2;
+			mBioplasticCost = 2;
 		}
 	}
 }

@@ -14,8 +14,8 @@ namespace Planetbase
 			mPowerGeneration = 10000;
 			mConditionDecayTime = 28800.0f;
 			mExteriorNavRadius = 3.0f;
-			mMetalCost = 6;
-			mBioplasticCost = 4;
+			mMetalCost = 2;
+			mBioplasticCost = 1;
 		}
 	}
 }

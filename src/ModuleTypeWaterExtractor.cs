@@ -14,8 +14,8 @@ namespace Planetbase
 			mWaterGeneration = 10000;
 			mConditionDecayTime = 28800.0f;
 			mExteriorNavRadius = 3.0f;
-			mMetalCost = 6;
-			mBioplasticCost = 4;
+			mMetalCost = 3;
+			mBioplasticCost = 2;
 		}
 	}
 }
