@@ -39,7 +39,6 @@ namespace Planetbase.Tests
 		[Fact]
 		public void intrudersOutOfAColonistShipRaiseTheAlertUntilArmedGuardsShootThemDown()
 		{
-			Construction.destroyAll();
 			Construction.setOnBuiltCallback(construction => { });
 			Play.grid(NavigationGraph.getExterior(), 25);
 			Vector3 site = new Vector3(24.0f, 0.0f, 24.0f);
@@ -166,7 +165,6 @@ namespace Planetbase.Tests
 		[Fact]
 		public void meteorHitsAModuleWithin30To60MinutesUnlessAChargedLaserShootsItDown()
 		{
-			Construction.destroyAll();
 			Construction.setOnBuiltCallback(construction => { });
 			PlanetManager.getInstance().setCurrentPlanetIndex(2);
 			Singleton<MeteorManager>.destroyInstance();

@@ -36,8 +36,6 @@ namespace Planetbase.Tests
 
 		public void Dispose()
 		{
-			Construction.destroyAll();
-			Grid.clear();
 			Play.clearWorld();
 			EngineHost.flushDestroyed();
 		}

@@ -31,8 +31,6 @@ namespace Planetbase.Tests
 		public void Dispose()
 		{
 			Selection.clear();
-			Construction.destroyAll();
-			Grid.clear();
 			Play.clearWorld();
 			Singleton<ManufactureLimits>.destroyInstance();
 			EngineHost.flushDestroyed();
