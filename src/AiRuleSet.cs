@@ -12,6 +12,7 @@ namespace Planetbase
 		public static readonly AiRuleSet ColonistRules = new AiRuleSet(
 			new AiRule[]
 			{
+				new AiRuleGoRestoreStatus(CharacterIndicator.Oxygen, IndicatorLevel.Low),
 				new AiRuleReleaseWeapon(),
 				new AiRuleFleeIntruder(),
 				new AiRuleGoGetWeapon(),
