@@ -201,30 +201,47 @@ namespace Planetbase.Tests
 			Assert.True(extractor.hasWater());
 		}
 
+		// An airlock linked to a charged power store
+		private Module poweredAirlock()
+		{
+			Module[] pair = linkedPair<ModuleTypeAirlock, ModuleTypePowerCollector>();
+			pair[1].getPowerStorageIndicator().setValue(100000.0f);
+			pair[0].getGrid().calculateBalance();
+			Assert.True(pair[0].isOperational());
+			return pair[0];
+		}
+
+		private static void framesWhile(Character character, Location location)
+		{
+			for (int i = 0; i < 2000 && character.getLocation() == location; ++i)
+			{
+				Play.frames(1);
+			}
+		}
+
 		[Fact]
 		public void poweredAirlockLetsABotInAndOut()
 		{
-			Module[] pair = linkedPair<ModuleTypeAirlock, ModuleTypePowerCollector>();
-			Module airlock = pair[0];
-			pair[1].getPowerStorageIndicator().setValue(100000.0f);
-			airlock.getGrid().calculateBalance();
-			Assert.True(airlock.isOperational());
-
+			Module airlock = poweredAirlock();
 			Vector3 outside = mSite - mRight * 15.0f;
 			Bot bot = new Bot(TypeList<Specialization, SpecializationList>.find<Carrier>(), outside, Location.Exterior);
 			bot.startWalking(airlock.getFloorPosition(), Location.Interior);
-			for (int i = 0; i < 2000 && bot.getLocation() == Location.Exterior; ++i)
-			{
-				Play.frames(1);
-			}
+			framesWhile(bot, Location.Exterior);
 			Assert.Equal(Location.Interior, bot.getLocation());
 
 			bot.startWalking(outside, Location.Exterior);
-			for (int i = 0; i < 2000 && bot.getLocation() == Location.Interior; ++i)
-			{
-				Play.frames(1);
-			}
+			framesWhile(bot, Location.Interior);
 			Assert.Equal(Location.Exterior, bot.getLocation());
+		}
+
+		[Fact]
+		public void aColonistLowOnAirOutsideGoesInThroughTheAirlock()
+		{
+			poweredAirlock().getOxygenIndicator().setValue(1.0f);
+			Colonist colonist = new Colonist(Play.specialization<Biologist>(), mSite - mRight * 15.0f, Location.Exterior);
+			colonist.decayIndicator(CharacterIndicator.Oxygen, 0.6f);
+			framesWhile(colonist, Location.Exterior);
+			Assert.Equal(Location.Interior, colonist.getLocation());
 		}
 
 		[Fact]
