@@ -10,11 +10,11 @@ namespace Planetbase
 			mFlags = ModuleFlags.ModuleCable;
 			mExterior = true;
 			mMaxSize = 1;
-			mPowerStorageCapacity = 100000;
+			mPowerStorageCapacity = 5000000;
 			mConditionDecayTime = 28800.0f;
 			mExteriorNavRadius = 3.0f;
-			mMetalCost = 15;
-			mBioplasticCost = 10;
+			mMetalCost = 3;
+			mBioplasticCost = 3;
 		}
 	}
 }
