@@ -12,8 +12,8 @@ namespace Planetbase
 			mMaxUsers = 2;
 			mPowerGeneration = -2000;
 			mConditionDecayTime = 28800.0f;
-			mMetalCost = 4;
-			mBioplasticCost = 2;
+			mMetalCost = 2;
+			mBioplasticCost = 1;
 		}
 	}
 }

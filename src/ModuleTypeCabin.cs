@@ -18,8 +18,8 @@ namespace Planetbase
 			mConditionDecayTime = 28800.0f;
 			mComponentTypeClasses = new Type[] { typeof(Bed), typeof(Couch) };
 			mPrestige = 1;
-			mMetalCost = 10;
-			mBioplasticCost = 10;
+			mMetalCost = 1;
+			mBioplasticCost = 1;
 		}
 	}
 }

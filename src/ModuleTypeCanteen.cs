@@ -18,8 +18,8 @@ namespace Planetbase
 			mConditionDecayTime = 28800.0f;
 			mComponentTypeClasses = new Type[] { typeof(MealMaker), typeof(Table), typeof(WaterDispenser), typeof(Couch) };
 			mPrestige = 2;
-			mMetalCost = 2;
-			mBioplasticCost = 2;
+			mMetalCost = 1;
+			mBioplasticCost = 1;
 		}
 	}
 }

@@ -17,7 +17,7 @@ namespace Planetbase
 			mPowerGeneration = -5000;
 			mConditionDecayTime = 28800.0f;
 			mExteriorNavRadius = 2.0f;
-			mMetalCost = 2;
+			mMetalCost = 1;
 			mBioplasticCost = 1;
 		}
 	}

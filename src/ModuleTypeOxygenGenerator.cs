@@ -14,8 +14,8 @@ namespace Planetbase
 			mWaterGeneration = -5000;
 			mOxygenGeneration = 20;
 			mConditionDecayTime = 28800.0f;
-			mMetalCost = 3;
-			mBioplasticCost = 2;
+			mMetalCost = 2;
+			mBioplasticCost = 1;
 		}
 	}
 }

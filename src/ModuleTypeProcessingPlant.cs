@@ -17,8 +17,8 @@ namespace Planetbase
 			mPowerGeneration = -2000;
 			mConditionDecayTime = 28800.0f;
 			mComponentTypeClasses = new Type[] { typeof(Processor), typeof(BotRepairStation) };
-			mMetalCost = 15;
-			mBioplasticCost = 10;
+			mMetalCost = 1;
+			mBioplasticCost = 1;
 		}
 	}
 }

@@ -14,8 +14,8 @@ namespace Planetbase
 			mDefaultSize = 2;
 			mPowerGeneration = -1000;
 			mConditionDecayTime = 28800.0f;
-			mMetalCost = 10;
-			mBioplasticCost = 10;
+			mMetalCost = 1;
+			mBioplasticCost = 1;
 		}
 	}
 }

@@ -14,8 +14,8 @@ namespace Planetbase
 			mWaterGeneration = 10000;
 			mConditionDecayTime = 28800.0f;
 			mExteriorNavRadius = 3.0f;
-			mMetalCost = 3;
-			mBioplasticCost = 2;
+			mMetalCost = 2;
+			mBioplasticCost = 1;
 		}
 	}
 }

@@ -12,7 +12,7 @@ namespace Planetbase
 		{
 			mRadius = 1.5f;
 			mFlags = ComponentFlags.Operator | ComponentFlags.DropProduction | ComponentFlags.CanBeDisabled | ComponentFlags.GenerateAnchor | 2097152;
-			mConstructionCosts.add(ResourceTypeList.MetalInstance, 3);
+			mConstructionCosts.add(ResourceTypeList.MetalInstance, 1);
 			mConstructionCosts.add(ResourceTypeList.BioplasticInstance, 1);
 			mPowerGeneration = -3000;
 			mEmbeddedResourceCount = 2;
