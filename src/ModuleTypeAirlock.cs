@@ -12,7 +12,7 @@ namespace Planetbase
 			mMaxUsers = 2;
 			mPowerGeneration = -2000;
 			mConditionDecayTime = 28800.0f;
-			mMetalCost = 2;
+			mMetalCost = 1;
 			mBioplasticCost = 1;
 		}
 	}

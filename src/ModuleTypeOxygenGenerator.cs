@@ -14,7 +14,7 @@ namespace Planetbase
 			mWaterGeneration = -5000;
 			mOxygenGeneration = 20;
 			mConditionDecayTime = 28800.0f;
-			mMetalCost = 2;
+			mMetalCost = 1;
 			mBioplasticCost = 1;
 		}
 	}

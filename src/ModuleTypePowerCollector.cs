@@ -13,8 +13,8 @@ namespace Planetbase
 			mPowerStorageCapacity = 5000000;
 			mConditionDecayTime = 28800.0f;
 			mExteriorNavRadius = 3.0f;
-			mMetalCost = 3;
-			mBioplasticCost = 3;
+			mMetalCost = 1;
+			mBioplasticCost = 1;
 		}
 	}
 }

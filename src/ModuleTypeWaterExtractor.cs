@@ -14,7 +14,7 @@ namespace Planetbase
 			mWaterGeneration = 10000;
 			mConditionDecayTime = 28800.0f;
 			mExteriorNavRadius = 3.0f;
-			mMetalCost = 2;
+			mMetalCost = 1;
 			mBioplasticCost = 1;
 		}
 	}

@@ -10,7 +10,7 @@ namespace Planetbase
 			mRadius = 0.5f;
 			mWallSeparation = 0.25f;
 			mFlags = ComponentFlags.CanBeDisabled | 256;
-			mConstructionCosts.add(ResourceTypeList.MetalInstance, 2);
+			mConstructionCosts.add(ResourceTypeList.MetalInstance, 1);
 			mPowerGeneration = -500;
 			mWaterGeneration = -1000;
 			mOperatorSpecialization = TypeList<Specialization, SpecializationList>.find<Engineer>();
