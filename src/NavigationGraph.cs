@@ -57,7 +57,8 @@ namespace Planetbase
 			{
 				Character character = mPathRequests[0];
 				mPathRequests.RemoveAt(0);
-				character.setPath(mAStar.calculatePath(getInstance(character.getLocation()), character, character.getPosition(), character.getWalkDestination(), 0));
+				Target target = character.getTarget();
+				character.setPath(mAStar.calculatePath(getInstance(character.getLocation()), character, character.getPosition(), character.getWalkDestination(), target != null ? target.getFlags() : 0));
 			}
 		}
 

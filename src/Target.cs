@@ -83,5 +83,11 @@ namespace Planetbase
 		{
 			mFlags |= flag;
 		}
+
+		// Passed to the path search: flag 1 lets the walk cross locked doors
+		public int getFlags()
+		{
+			return mFlags;
+		}
 	}
 }

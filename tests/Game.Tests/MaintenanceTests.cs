@@ -133,6 +133,19 @@ namespace Planetbase.Tests
 		}
 
 		[Fact]
+		public void aBotInsideWalksThroughTheLockedDoorsOfAMeteorHitModuleAndRepairsIt()
+		{
+			Module airlock = module<ModuleTypeAirlock>();
+			Module cabin = linked(airlock, module<ModuleTypeCabin>(20.0f));
+			cabin.onMeteorImpact();
+			Assert.True(cabin.isLocked());
+			Bot constructor = new Bot(Play.specialization<Constructor>(), airlock.getPosition(), Location.Interior);
+
+			Play.runColony(() => condition(cabin).getValue() >= 1.0f, 120.0f);
+			Assert.False(cabin.isLocked());
+		}
+
+		[Fact]
 		public void aBiologistRepairsAWornVegetablePadOnlyWhileMealsAreFewerThanColonists()
 		{
 			Module biodome = module<ModuleTypeBiodome>();
