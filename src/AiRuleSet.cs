@@ -55,12 +55,12 @@ namespace Planetbase
 				new AiRuleBuild(),
 				new AiRuleRepair(),
 				new AiRuleRestore(),
-				new AiRuleOperate(),
-				new AiRuleMine(),
 				new AiRuleGetHealing(),
 				new AiRuleDrink(),
 				new AiRuleSleep(),
-				new AiRuleRelax()
+				new AiRuleRelax(),
+				new AiRuleOperate(),
+				new AiRuleMine()
 			});
 
 		public static readonly AiRuleSet BotRules = new AiRuleSet(

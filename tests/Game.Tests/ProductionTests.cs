@@ -140,18 +140,18 @@ namespace Planetbase.Tests
 		}
 
 		[Fact]
-		public void aThirstyColonistDrinksAtADispenserAndNotAgainBeforeItsCooldown()
+		public void aThirstyEngineerDrinksAtTheDispenserHeMaintainsAndNotAgainBeforeItsCooldown()
 		{
 			Module canteen = module<ModuleTypeCanteen>();
 			canteen.setHasWater(true);
 			Play.component<WaterDispenser>(canteen, new Vector3(3.0f, 0.0f, 0.0f));
-			Colonist guard = Play.colonist<Guard>(canteen);
-			guard.decayIndicator(CharacterIndicator.Hydration, 0.6f);
-			Play.runColony(() => guard.isStatusMaxedOut(CharacterIndicator.Hydration), 20.0f);
+			Colonist engineer = Play.colonist<Engineer>(canteen);
+			engineer.decayIndicator(CharacterIndicator.Hydration, 0.6f);
+			Play.runColony(() => engineer.isStatusMaxedOut(CharacterIndicator.Hydration), 20.0f);
 
-			guard.decayIndicator(CharacterIndicator.Hydration, 0.6f);
-			Assert.Null(ConstructionComponent.findRestorer(guard, CharacterIndicator.Hydration));
-			Play.runColony(() => guard.isStatusMaxedOut(CharacterIndicator.Hydration), 45.0f);
+			engineer.decayIndicator(CharacterIndicator.Hydration, 0.6f);
+			Assert.Null(ConstructionComponent.findRestorer(engineer, CharacterIndicator.Hydration));
+			Play.runColony(() => engineer.isStatusMaxedOut(CharacterIndicator.Hydration), 45.0f);
 		}
 
 		[Fact]
