@@ -106,7 +106,7 @@ namespace UnityEngine
 				return b * length;
 			}
 			Vector3 axis = Cross(a, b);
-			if (axis.sqrMagnitude < 1e-12f)
+			if (axis.sqrMagnitude <= 1e-10f)
 			{
 				axis = Cross(a, Math.Abs(a.x) < 0.9f ? right : up);
 			}
