@@ -74,6 +74,8 @@ namespace Planetbase.Tests
 			Play.runColony(() => worker.getFirstInteraction() is InteractionWaitForHealing && medic.isCarrying(supplies.getResourceType()), 30.0f);
 			Assert.Same(bed, worker.getFirstInteraction().getSelectable());
 			Assert.IsType<InteractionRepairBuildable>(engineer.getFirstInteraction());
+			Play.runColony(() => medic.getFirstInteraction() is InteractionRestore, 30.0f);
+			Assert.Equal("Being healed by " + medic.getName(), medic.getFirstInteraction().getPassiveDescription());
 			Play.runColony(() => !worker.anyInteractions() && !engineer.anyInteractions(), 60.0f);
 			Assert.True(supplies.isDestroyed());
 			Assert.Null(worker.getCondition());
