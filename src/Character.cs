@@ -1134,6 +1134,11 @@ namespace Planetbase
 				}
 				setIdle();
 			}
+			else if (mState == State.Idle && mTarget != null)
+			{
+				// The rule acted at once (embedding, storing, picking up): the visit is over
+				setIdle();
+			}
 		}
 		#endregion
 

@@ -122,7 +122,7 @@ namespace Planetbase.Tests
 		}
 
 		[Fact]
-		public void transformersAreListedNearestFirstAndTheNearestIsFedFirst()
+		public void transformersAreListedNearestFirstAndTheNearestIsFedFirstThenRun()
 		{
 			Module plant = module<ModuleTypeProcessingPlant>();
 			ConstructionComponent far = Play.component<Processor>(plant, new Vector3(3.0f, 0.0f, 0.0f));
@@ -137,6 +137,10 @@ namespace Planetbase.Tests
 
 			Play.runColony(() => near.contains(ResourceTypeList.OreInstance), 20.0f);
 			Assert.False(far.contains(ResourceTypeList.OreInstance));
+
+			// Having fed it, the carrier leaves it to the engineer who runs it
+			Play.colonist<Engineer>(plant);
+			Play.runColony(() => near.anyInteractions(), 20.0f);
 		}
 
 		[Fact]
