@@ -159,6 +159,16 @@ namespace Planetbase.Tests
 		}
 
 		[Fact]
+		public void aWornBotRepairsItselfAtTheStation()
+		{
+			Module plant = module<ModuleTypeProcessingPlant>();
+			Play.component<BotRepairStation>(plant, new Vector3(3.0f, 0.0f, 0.0f));
+			Bot carrier = new Bot(Play.specialization<Carrier>(), plant.getPosition(), Location.Interior);
+			carrier.decayIndicator(CharacterIndicator.Condition, 0.5f);
+			Play.runColony(() => carrier.isStatusMaxedOut(CharacterIndicator.Condition), 60.0f);
+		}
+
+		[Fact]
 		public void aBedBelongsToTheFirstColonistWithoutOneWhoAloneSleepsInIt()
 		{
 			Module cabin = module<ModuleTypeCabin>();
