@@ -105,8 +105,9 @@ namespace UnityEngine
 			{
 				return b * length;
 			}
-			Vector3 axis = Cross(a, b);
-			if (axis.sqrMagnitude <= 1e-10f)
+			// An axis too short to normalize (a and b nearly opposite) turns nothing: take another
+			Vector3 axis = Cross(a, b).normalized;
+			if (axis == zero)
 			{
 				axis = Cross(a, Math.Abs(a.x) < 0.9f ? right : up);
 			}
