@@ -99,11 +99,12 @@ namespace Player
 			return Array.ConvertAll(args.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries), s => float.Parse(s, CultureInfo.InvariantCulture));
 		}
 
+		// As a hand does: the mouse on the point this frame, the button down the next and up the one after.
 		private static void click(int frame, float x, float y, int button)
 		{
 			EngineHost.setMousePosition(x, y);
-			EngineHost.pressMouse(button);
-			schedule(frame + 1, () => EngineHost.releaseMouse(button));
+			schedule(frame + 1, () => EngineHost.pressMouse(button));
+			schedule(frame + 2, () => EngineHost.releaseMouse(button));
 		}
 
 		// Applies one command before the frame runs (output commands print after it); returns true for quit.
@@ -116,9 +117,10 @@ namespace Player
 					break;
 				case "press":
 					EngineHost.GuiControl found = null;
+					// The control itself, not the hover tooltip (a label) drawn after it with the same text
 					foreach (EngineHost.GuiControl c in EngineHost.guiControls)
 					{
-						if (c.text == args || c.tooltip == args || c.image == args)
+						if ((c.text == args || c.tooltip == args || c.image == args) && (found == null || c.kind != "Label"))
 						{
 							found = c;
 						}
@@ -152,6 +154,9 @@ namespace Player
 					KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), args, true);
 					EngineHost.pressKey(key);
 					schedule(frame + 1, () => EngineHost.releaseKey(key));
+					break;
+				case "wheel":
+					EngineHost.turnWheel(numbers(args)[0]);
 					break;
 				case "type":
 					EngineHost.typeText(args);

@@ -56,6 +56,7 @@ namespace UnityEngine
 		public static void releaseMouse(int button) { Input.sMouseUp.Add(button); Input.sMouseHeld.Remove(button); }
 		public static void pressKey(KeyCode key) { Input.sKeysDown.Add(key); Input.sKeysHeld.Add(key); }
 		public static void releaseKey(KeyCode key) { Input.sKeysUp.Add(key); Input.sKeysHeld.Remove(key); }
+		public static void turnWheel(float notches) { Input.sWheel += notches; }
 
 		// Text typed into the first text field drawn in the next frame ("" clears it).
 		public static void typeText(string text) { GUI.sTypedText = text; }

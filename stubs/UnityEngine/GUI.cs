@@ -10,6 +10,8 @@ namespace UnityEngine
 {
 	public static class GUI
 	{
+		private const float ScrollStep = 40f;
+
 		private static List<Vector2> sOffsets = new List<Vector2>();
 		private static List<Rect> sClips = new List<Rect>();
 		private static string sTooltip = "";
@@ -133,9 +135,14 @@ namespace UnityEngine
 			return text;
 		}
 
-		// The scroll position stays where the game puts it (there is no wheel input).
+		// The wheel turned over the view scrolls it, ScrollStep pixels a notch (away from the user scrolls up), within
+		// the content.
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect)
 		{
+			if (Input.sWheel != 0f && inside(new Rect(position.x + offset.x, position.y + offset.y, position.width, position.height), mouse))
+			{
+				scrollPosition.y = Math.Max(Math.Min(scrollPosition.y - Input.sWheel * ScrollStep, viewRect.height - position.height), 0f);
+			}
 			push(position, new Vector2(position.x - scrollPosition.x - viewRect.x, position.y - scrollPosition.y - viewRect.y));
 			return scrollPosition;
 		}

@@ -16,6 +16,7 @@ namespace UnityEngine
 		internal static HashSet<KeyCode> sKeysHeld = new HashSet<KeyCode>();
 		internal static HashSet<KeyCode> sKeysDown = new HashSet<KeyCode>();
 		internal static HashSet<KeyCode> sKeysUp = new HashSet<KeyCode>();
+		internal static float sWheel;
 
 		public static Vector3 mousePosition { get { return sMousePosition; } }
 
@@ -24,8 +25,9 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return sMouseHeld.Contains(button); }
 		public static bool GetMouseButtonUp(int button) { return sMouseUp.Contains(button); }
 
-		// No axis input comes from the player (no wheel, no joystick).
-		public static float GetAxisRaw(string axisName) { return 0f; }
+		// The one axis the player feeds is the game's "Zoom": the wheel turned this frame, a tenth a notch
+		// (positive away from the user); there is no joystick.
+		public static float GetAxisRaw(string axisName) { return axisName == "Zoom" ? sWheel * 0.1f : 0f; }
 
 		internal static void beginFrame()
 		{
@@ -39,6 +41,7 @@ namespace UnityEngine
 			sMouseUp.Clear();
 			sKeysDown.Clear();
 			sKeysUp.Clear();
+			sWheel = 0f;
 		}
 	}
 }

@@ -3,6 +3,7 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		Escape = 27, Space = 32, F = 102, R = 114, RightShift = 303, LeftShift = 304, LeftAlt = 308
+		Escape = 27, Space = 32, A = 97, D = 100, E = 101, F = 102, Q = 113, R = 114, S = 115, W = 119,
+		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, RightShift = 303, LeftShift = 304, LeftAlt = 308
 	}
 }
