@@ -1,7 +1,7 @@
 /*
- * The game camera: where it is and looks, the cinematic it may be playing, and the requests of the
- * game screens (zoom lock while placing, focus on an edited module, moves to a pose). It owns the
- * scene's main camera object.
+ * The game camera: where it is and looks, the player's moves, turns and zoom, the cinematic it may
+ * be playing, and the requests of the game screens (zoom lock while placing, focus on an edited
+ * module, moves to a pose). It owns the scene's main camera object.
  */
 using System.Xml;
 using UnityEngine;
@@ -13,6 +13,13 @@ namespace Planetbase
 		private const int TerrainMask = 1 << 8;
 		private const float NewGamePitch = 45.0f;
 		private const float NewGameDistance = 60.0f;
+		private const float MinDistance = 10.0f;
+		private const float MaxDistance = 100.0f;
+		private const float MinHeight = 3.0f;
+		private const float MoveSpeed = 50.0f;
+		private const float TurnSpeed = 90.0f;
+		// Metres nearer for a unit of the Zoom axis (a wheel notch is a tenth)
+		private const float ZoomSpeed = 100.0f;
 
 		private GameObject mCamera;
 		private Cinematic mCinematic;
@@ -133,18 +140,66 @@ namespace Planetbase
 			}
 		}
 
-		// Moves the camera on towards the pose it is going to, and plays the cinematic, dropping it
-		// once it is over.
+		// Moves the camera on towards the pose it is going to, or else takes the player's controls
+		// while no cinematic plays, and plays the cinematic, dropping it once it is over.
 		public void update(float timeStep)
 		{
 			if (mTransitionTarget != null)
 			{
 				updateTransition(timeStep);
 			}
+			else if (mCinematic == null)
+			{
+				updateControls(timeStep);
+			}
 			if (mCinematic != null && mCinematic.update(timeStep))
 			{
 				mCinematic = null;
 			}
+		}
+
+		// The arrows or W/A/S/D move the camera over the terrain, Q/E turn it about the point it looks
+		// at, and the Zoom axis brings it nearer that point unless zoom is locked. While focused, it
+		// looks at the focus position from within the focus radius, and does not move off it.
+		private void updateControls(float timeStep)
+		{
+			Transform transform = mCamera.transform;
+			Vector3 move = new Vector3(getKey(KeyCode.D, KeyCode.RightArrow) - getKey(KeyCode.A, KeyCode.LeftArrow), 0.0f, getKey(KeyCode.W, KeyCode.UpArrow) - getKey(KeyCode.S, KeyCode.DownArrow));
+			float turn = (getKey(KeyCode.E, KeyCode.E) - getKey(KeyCode.Q, KeyCode.Q)) * TurnSpeed * timeStep;
+			float zoom = mZoomLocked ? 0.0f : Input.GetAxisRaw("Zoom") * ZoomSpeed;
+			if (!mFocused && move == Vector3.zero && turn == 0.0f && zoom == 0.0f)
+			{
+				return;
+			}
+
+			Vector3 target = mFocused ? mFocusPosition : getLookedAtPoint();
+			Vector3 direction = Quaternion.AngleAxis(turn, Vector3.up) * (target - transform.position).normalized;
+			float distance = Mathf.Clamp((target - transform.position).magnitude - zoom, MinDistance, mFocused ? mFocusRadius : MaxDistance);
+			if (!mFocused)
+			{
+				target += Quaternion.Euler(0.0f, transform.rotation.eulerAngles.y, 0.0f) * move * (MoveSpeed * timeStep);
+			}
+
+			Vector3 position = target - direction * distance;
+			Vector3 floor;
+			if (PhysicsUtil.findFloor(position, out floor, TerrainMask))
+			{
+				transform.position = new Vector3(position.x, Mathf.Max(position.y, floor.y + MinHeight), position.z);
+				transform.rotation = Quaternion.LookRotation(direction);
+			}
+		}
+
+		private static float getKey(KeyCode key, KeyCode otherKey)
+		{
+			return Input.GetKey(key) || Input.GetKey(otherKey) ? 1.0f : 0.0f;
+		}
+
+		// Where the camera's view meets the terrain, or a point ahead when it looks above it.
+		private Vector3 getLookedAtPoint()
+		{
+			RaycastHit hit;
+			Ray ray = new Ray(getPosition(), getDirection());
+			return Physics.Raycast(ray, out hit, float.MaxValue, TerrainMask) ? hit.point : ray.origin + ray.direction * NewGameDistance;
 		}
 
 		// Moves the camera, at its height and heading, to look at the position.
