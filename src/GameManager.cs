@@ -1,7 +1,8 @@
 /*
  * The start object that the engine creates from the scene: holds the current GameState and drives
  * it. A new state is loaded step by step (load() until it answers true, for at least its loading
- * wait time), then updated each frame and fixed step, drawn in OnGUI, and destroyed on a switch.
+ * wait time) behind the loading screen if it asks for one, then updated each frame and fixed step,
+ * drawn in OnGUI (faded in if it asks for that), and destroyed on a switch.
  */
 using UnityEngine;
 
@@ -9,6 +10,8 @@ namespace Planetbase
 {
 	public class GameManager : MonoBehaviour
 	{
+		private const float FadeInTime = 1.0f;
+
 		private static GameManager mInstance;
 
 		private GameState mGameState;
@@ -17,6 +20,8 @@ namespace Planetbase
 		private bool mStarted;
 		private float mLoadingTime;
 		private int mFrameIndex;
+		private float mFadeTime;
+		private GuiRenderer mGuiRenderer = new GuiRenderer();
 
 		public static GameManager getInstance()
 		{
@@ -98,6 +103,7 @@ namespace Planetbase
 
 			if (mStarted)
 			{
+				mFadeTime -= Time.deltaTime;
 				mGameState.update(Time.deltaTime);
 				if (!mGameState.isCameraFixed())
 				{
@@ -115,6 +121,7 @@ namespace Planetbase
 			if (mLoadDone && mLoadingTime >= mGameState.getLoadingWaitTime())
 			{
 				mStarted = true;
+				mFadeTime = mGameState.shouldFadeIn() ? FadeInTime : 0f;
 				mGameState.onStartUpdating();
 			}
 		}
@@ -124,10 +131,19 @@ namespace Planetbase
 			if (mStarted)
 			{
 				mGameState.onGui();
+				if (mFadeTime > 0f)
+				{
+					mGuiRenderer.renderFade(mFadeTime / FadeInTime);
+				}
 				if (mGameState.isEndOfFramePending())
 				{
 					mGameState.onEndOfFrame();
 				}
+			}
+			else if (mGameState != null && mGameState.shouldShowLoadingScreen())
+			{
+				mGuiRenderer.renderFade(1f);
+				GUI.Label(new Rect(0f, 0f, Screen.width, Screen.height), StringList.get("loading"), mGuiRenderer.getLabelStyle(FontSize.Huge, FontStyle.Bold, TextAnchor.MiddleCenter, FontType.Title));
 			}
 		}
 	}
