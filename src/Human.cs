@@ -84,6 +84,13 @@ namespace Planetbase
 			return TypeList<ResourceType, ResourceTypeList>.find<MedicalSupplies>();
 		}
 
+		// People are not recycled
+		public override bool isDeleteable(out bool buttonEnabled)
+		{
+			buttonEnabled = false;
+			return false;
+		}
+
 		public void setCondition(ConditionType conditionType)
 		{
 			mCondition = Condition.create(conditionType);

@@ -56,6 +56,8 @@ namespace Planetbase.Tests
 			// The colonist stands on the module's floor: it is nearer
 			Play.clickAt(colonist.getPosition() + Vector3.up);
 			Assert.Same(colonist, Selection.getSelected());
+			// People are not recycled, a module is
+			Assert.DoesNotContain("Recycle", Play.controls("Button"));
 			Play.clickAt(module.getPosition() + module.getTransform().right * module.getRadius() * 0.8f);
 			Assert.Same(module, Selection.getSelected());
 			Assert.Contains("Recycle", Play.controls("Button"));
