@@ -533,6 +533,7 @@ namespace Planetbase
                 if (production != null)
                 {
                     mProductionProgress.setIcon(production[0].getIcon());
+                    mProductionProgress.setName(StringList.get("production_progress", production[0].getResourceType().getName()));
                 }
             }
 
