@@ -230,7 +230,9 @@ namespace Planetbase
 				{
 					if (indicator.isValidValue())
 					{
-						GUI.Label(lineRect, new GUIContent(indicator.getName() + ": " + Mathf.RoundToInt(indicator.getRatio() * 100f) + "%", indicator.getIcon()), style);
+						// A grid with no generation has a maximum of 0: its ratio, infinite, reads as full
+						float ratio = indicator.getRatio();
+						GUI.Label(lineRect, new GUIContent(indicator.getName() + ": " + Mathf.RoundToInt((float.IsInfinity(ratio) ? 1f : ratio) * 100f) + "%", indicator.getIcon()), style);
 						lineRect.y += iconSize;
 					}
 				}
