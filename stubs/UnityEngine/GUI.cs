@@ -48,6 +48,12 @@ namespace UnityEngine
 
 		private static Vector2 mouse { get { return toGui(Input.sMousePosition); } }
 
+		// A control's rectangle in screen coordinates, after the scroll views it lies in.
+		private static Rect toScreen(Rect position)
+		{
+			return new Rect(position.x + offset.x, position.y + offset.y, position.width, position.height);
+		}
+
 		private static Vector2 mouseDown(int button)
 		{
 			Vector3 p;
@@ -57,7 +63,7 @@ namespace UnityEngine
 		// Records a control and returns its rectangle in screen coordinates.
 		private static Rect draw(string kind, Rect position, GUIContent content)
 		{
-			Rect r = new Rect(position.x + offset.x, position.y + offset.y, position.width, position.height);
+			Rect r = toScreen(position);
 			EngineHost.recordControl(kind, r, content);
 			if (content != null && !string.IsNullOrEmpty(content.tooltip) && inside(r, mouse))
 			{
@@ -120,7 +126,7 @@ namespace UnityEngine
 
 		public static string TextField(Rect position, string text, int maxLength, GUIStyle style)
 		{
-			Rect r = new Rect(position.x + offset.x, position.y + offset.y, position.width, position.height);
+			Rect r = toScreen(position);
 			pressedInside(r);
 			if (!sTextFieldDrawn && sTypedText != null && enabled)
 			{
@@ -139,7 +145,7 @@ namespace UnityEngine
 		// the content.
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect)
 		{
-			if (Input.sWheel != 0f && inside(new Rect(position.x + offset.x, position.y + offset.y, position.width, position.height), mouse))
+			if (Input.sWheel != 0f && inside(toScreen(position), mouse))
 			{
 				scrollPosition.y = Math.Max(Math.Min(scrollPosition.y - Input.sWheel * ScrollStep, viewRect.height - position.height), 0f);
 			}
@@ -154,7 +160,7 @@ namespace UnityEngine
 
 		private static void push(Rect position, Vector2 localOrigin)
 		{
-			Rect area = new Rect(position.x + offset.x, position.y + offset.y, position.width, position.height);
+			Rect area = toScreen(position);
 			Rect c = clip;
 			float x0 = Math.Max(area.x, c.x), y0 = Math.Max(area.y, c.y);
 			float x1 = Math.Min(area.xMax, c.xMax), y1 = Math.Min(area.yMax, c.yMax);
