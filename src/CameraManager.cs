@@ -173,8 +173,9 @@ namespace Planetbase
 			}
 
 			Vector3 target = mFocused ? mFocusPosition : getLookedAtPoint();
-			Vector3 direction = Quaternion.AngleAxis(turn, Vector3.up) * (target - transform.position).normalized;
-			float distance = Mathf.Clamp((target - transform.position).magnitude - zoom, MinDistance, mFocused ? mFocusRadius : MaxDistance);
+			Vector3 toTarget = target - transform.position;
+			Vector3 direction = Quaternion.AngleAxis(turn, Vector3.up) * toTarget.normalized;
+			float distance = Mathf.Clamp(toTarget.magnitude - zoom, MinDistance, mFocused ? mFocusRadius : MaxDistance);
 			if (!mFocused)
 			{
 				target += Quaternion.Euler(0.0f, transform.rotation.eulerAngles.y, 0.0f) * move * (MoveSpeed * timeStep);
