@@ -425,6 +425,7 @@ namespace Planetbase
         public void updateWaterGeneration()
         {
             int maxWaterGeneration = getMaxWaterGeneration();
+            int previousWaterGeneration = mCurrentWaterGeneration;
 
             if (isBuilt() && isEnabled() && !isExtremelyDamaged())
             {
@@ -440,6 +441,11 @@ namespace Planetbase
             else
             {
                 mCurrentWaterGeneration = 0;
+            }
+
+            if (mCurrentWaterGeneration != previousWaterGeneration && mGrid != null)
+            {
+                mGrid.requestCalculateBalance();
             }
 
             updateWaterDescription();

@@ -201,6 +201,33 @@ namespace Planetbase.Tests
 			Assert.True(extractor.hasWater());
 		}
 
+		[Fact]
+		public void theWaterSupplyFollowsTheExtractorsOutput()
+		{
+			// The extractor gives 7500 when built, falling to 5000 after 471 s; the generator takes 6250
+			Module extractor = place<ModuleTypeWaterExtractor>(mSite, 0);
+			Module generator = place<ModuleTypeOxygenGenerator>(mSite + mRight * 20.0f, 1);
+			link(extractor, generator);
+			update(0.1f);
+			Assert.True(generator.hasWater());
+
+			ageBy(400.0f);
+			Assert.True(extractor.getWaterGeneration() < 6250);
+			Assert.False(generator.hasWater());
+			ageBy(200.0f);
+			Assert.True(generator.hasWater());
+		}
+
+		// One timed update of every construction, then the grids'
+		private static void ageBy(float seconds)
+		{
+			for (int frame = 0; frame < 64; ++frame)
+			{
+				Construction.updateAll(seconds / 64.0f, frame);
+			}
+			Grid.updateAll(0.02f);
+		}
+
 		// An airlock linked to a charged power store
 		private Module poweredAirlock()
 		{
