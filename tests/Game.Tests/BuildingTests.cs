@@ -211,21 +211,11 @@ namespace Planetbase.Tests
 			update(0.1f);
 			Assert.True(generator.hasWater());
 
-			ageBy(400.0f);
+			update(400.0f);
 			Assert.True(extractor.getWaterGeneration() < 6250);
 			Assert.False(generator.hasWater());
-			ageBy(200.0f);
+			update(200.0f);
 			Assert.True(generator.hasWater());
-		}
-
-		// One timed update of every construction, then the grids'
-		private static void ageBy(float seconds)
-		{
-			for (int frame = 0; frame < 64; ++frame)
-			{
-				Construction.updateAll(seconds / 64.0f, frame);
-			}
-			Grid.updateAll(0.02f);
 		}
 
 		// An airlock linked to a charged power store
