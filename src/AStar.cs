@@ -68,8 +68,6 @@ namespace Planetbase
             mStartNode = new AStarNode(graph.findNearestNode(startPosition, flags));
             mEndNode = new AStarNode(graph.findNearestNode(endPosition, flags));
 
-            mOpenNodes.Add(mStartNode.getNavigationNode(), mStartNode);
-
             mStartNode.setFScore(heuristic(mStartNode, mEndNode, HeuristicWeights[0]));
 
             mUpdateIndex = 0;
@@ -87,6 +85,8 @@ namespace Planetbase
             else
             {
                 mPath.setStatus(NavigationPath.Status.Processing);
+
+                mOpenNodes.Add(mStartNode.getNavigationNode(), mStartNode);
 
                 mBusy = true;
             }

@@ -78,9 +78,14 @@ namespace Planetbase.Tests
 		[Fact]
 		public void aBotWalksTheGraphToALooseResourceAndPicksItUp()
 		{
-			Play.grid(NavigationGraph.getExterior(), 10);
 			Bot bot = new Bot(find<Carrier>(), Vector3.zero, Location.Exterior);
 			Resource ore = Resource.create(TypeList<ResourceType, ResourceTypeList>.find<Ore>(), new Vector3(14.0f, 0.0f, 10.0f), Location.Exterior);
+
+			// With no node to start from, the search is blocked and the walk ends
+			bot.startWalking(ore);
+			Play.runWorld(() => bot.getTarget() == null, 1.0f);
+
+			Play.grid(NavigationGraph.getExterior(), 10);
 			bot.startWalking(ore);
 			Assert.Equal(1, ore.getTargeterCount());
 
