@@ -210,7 +210,7 @@ namespace Planetbase
 					var backdropCount = BackdropsPerLayer + layerIndex;
 					for( var i = 0; i < backdropCount; ++i )
 					{
-						var angle = startingAngle + Mathf.PI*2f*i/( backdropCount - 1f ) + Random.Range( 0, Mathf.PI/4f );
+						var angle = startingAngle + Mathf.PI*2f*i/backdropCount + Random.Range( 0, Mathf.PI/4f );
 						var x = backdropDistance*Mathf.Cos( angle );
 						var y = backdropDistance*Mathf.Sin( angle );
 						var backdrop = Instantiate( backdropPrefabs[ Random.Range( 0, backdropPrefabs.Length ) ] ) as GameObject;
@@ -464,14 +464,15 @@ namespace Planetbase
 			{
 				for( var y = 1; y < length - 1; y++ )
 				{
-					newHeights[ y, x ] = 0.5f*newHeights[ y - 1, x ] + 0.5f*newHeights[ y + 1, x ];
+					newHeights[ y, x ] = 0.25f*mHeights[ y - 1, x ] + 0.5f*mHeights[ y, x ] + 0.25f*mHeights[ y + 1, x ];
 				}
 			}
+			mHeights = (float[,])newHeights.Clone();
 			for( var y = 0; y < length; y++ )
 			{
 				for( var x = 1; x < length - 1; x++ )
 				{
-					newHeights[ y, x ] = 0.5f*newHeights[ y, x - 1 ] + 0.5f*newHeights[ y, x + 1 ];
+					newHeights[ y, x ] = 0.25f*mHeights[ y, x - 1 ] + 0.5f*mHeights[ y, x ] + 0.25f*mHeights[ y, x + 1 ];
 				}
 			}
 

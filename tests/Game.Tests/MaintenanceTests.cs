@@ -62,11 +62,13 @@ namespace Planetbase.Tests
 			Module plant = module<ModuleTypeProcessingPlant>();
 			ConstructionComponent processor = Play.component<Processor>(plant, new Vector3(3.0f, 0.0f, 0.0f));
 			condition(processor).setValue(0.5f);
-			Colonist engineer = Play.colonist<Engineer>(plant);
+			// The engineer at the processor and the worker at the bed, so that whatever the ground, the
+			// repair has started and the worker lies down before the medic has fetched the supplies
+			Colonist engineer = new Colonist(Play.specialization<Engineer>(), processor.getPosition(), Location.Interior);
 			Module sickBay = module<ModuleTypeSickBay>(20.0f);
 			ConstructionComponent bed = Play.component<MedicalBed>(sickBay, new Vector3(3.0f, 0.0f, 0.0f));
 			Colonist medic = Play.colonist<Medic>(sickBay);
-			Colonist worker = Play.colonist<Worker>(sickBay);
+			Colonist worker = new Colonist(Play.specialization<Worker>(), bed.getPosition(), Location.Interior);
 			worker.decayIndicator(CharacterIndicator.Health, 0.4f);
 			worker.setCondition(TypeList<ConditionType, ConditionTypeList>.find<ConditionTraumaInjuries>());
 			Resource supplies = resource<MedicalSupplies>(sickBay);
