@@ -661,9 +661,9 @@ namespace Planetbase
 
         public override float distanceTo(Vector3 position)
         {
-            Vector3 forward = mObject.transform.up;
-            Vector3 connectPosition = mObject.transform.position - mObject.transform.up * mLength * 0.5f;
-            Vector3 endPos = mObject.transform.position + mObject.transform.up * mLength * 0.5f;
+            Vector3 forward = mObject.transform.forward;
+            Vector3 connectPosition = mObject.transform.position - mObject.transform.forward * mLength * 0.5f;
+            Vector3 endPos = mObject.transform.position + mObject.transform.forward * mLength * 0.5f;
             float magn = Vector3.Dot(position - connectPosition, forward);
             if (magn > 0 && magn < mLength)
             {
@@ -974,7 +974,7 @@ namespace Planetbase
                 return false;
             }
 
-            if (!checkSweep(m2, m1, position1, position2))
+            if (!checkSweep(m2, m1, position2, position1))
             {
                 return false;
             }

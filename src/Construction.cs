@@ -366,7 +366,7 @@ namespace Planetbase
 		//
 		public void updateDescriptionItems()
 		{
-			if (isOperational() && hasFlag( Module.FlagOperationspace ))
+			if (isBuilt() && hasFlag( Module.FlagOperationspace ))
 			{
 				if (mOperatorComponent != null)
 				{

@@ -1271,6 +1271,12 @@ namespace Planetbase
                         }
                     }
 
+                    // With no spot near the component, it drops in front of it, as with no spots at all
+                    if (resourcePoints.Count == 0)
+                    {
+                        resourcePoints.Add(getPosition() + getTransform().forward * 2.25f);
+                    }
+
                     mNextProductionPosition = (mNextProductionPosition + 1) % resourcePoints.Count;
 
                     Vector3 localPosition = resourcePoints[mNextProductionPosition];

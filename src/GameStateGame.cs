@@ -1796,14 +1796,15 @@ namespace Planetbase
 			Construction construction = (Construction)parameter;
 			int linkCount = construction.getLinkCount();
 
+			if(construction.isSelected())
+			{
+				mMenuSystem.setActionMenu();
+				return;
+			}
+
 			for(int i=0; i < linkCount; i++)
 			{
-				if(construction.isSelected())
-				{
-					mMenuSystem.setActionMenu();
-					break;
-				}
-				else if(construction.getLink(i).isSelected())
+				if(construction.getLink(i).isSelected())
 				{
 					mMenuSystem.setActionMenu();
 					break;

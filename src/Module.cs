@@ -696,7 +696,7 @@ namespace Planetbase
                 {
                     if (mLaserLine != null)
                     {
-                        UnityEngine.Object.Destroy(mLaserLine);
+                        UnityEngine.Object.Destroy(mLaserLine.gameObject);
                         AudioPlayer.getInstance().stopSound(mLaserSoundId);
                         mLaserSoundId = -1;
                         mLaserLine = null;
@@ -1084,7 +1084,7 @@ namespace Planetbase
                     Vector3 nodePosition = node.getPosition();
                     if (node.getLinkCount() > 0)
                     {
-                        nodePosition = Vector3.Lerp(position, node.getLinks()[0].getPosition(), UnityEngine.Random.Range(0.0f, 1.0f));
+                        nodePosition = Vector3.Lerp(nodePosition, node.getLinks()[0].getPosition(), UnityEngine.Random.Range(0.0f, 1.0f));
                     }
 
                     position = nodePosition + (defaultPosition - nodePosition).normalized * 0.5f;
@@ -1461,10 +1461,13 @@ namespace Planetbase
 
             // Create transform for anchoring the sign, so it can follow the module as it spins.
 
-            mObjectSignAnchor = new GameObject();
-            mObjectSignAnchor.transform.SetParent(mObject.transform, false);
+            if (mObjectSignAnchor == null)
+            {
+                mObjectSignAnchor = new GameObject();
+                mObjectSignAnchor.transform.SetParent(mObject.transform, false);
+                mObjectSignAnchor.name = "Sign Anchor";
+            }
             mObjectSignAnchor.transform.localPosition = new Vector3(0.0f, mHeight, 0.0f);
-            mObjectSignAnchor.name = "Sign Anchor";
         }
         public override string ToString()
         {
@@ -1913,7 +1916,7 @@ namespace Planetbase
             }
             else
             { // add all as if they were recycled
-                for (int i = 1; i < mLinks.Count; i++)
+                for (int i = 0; i < mLinks.Count; i++)
                 {
                     recycleAmounts.add(mLinks[i].calculateRecycleAmounts());
                 }

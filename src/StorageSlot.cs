@@ -49,7 +49,7 @@ namespace Planetbase
 			mResources.Remove(resource);
 
 			// Update height and positions of all resources.
-			float height = 0.0f;
+			float height = 0.2f;
 			foreach(Resource remainingResource in mResources)
 			{
 				remainingResource.setPosition(mPosition + Vector3.up * height);
