@@ -1061,7 +1061,8 @@ namespace Planetbase
 			{
 				return;
 			}
-			if (mPath.getStatus() != NavigationPath.Status.Ready)
+			// Also when what it walks to went on the way (a recycled module)
+			if (mPath.getStatus() != NavigationPath.Status.Ready || mTarget.getSelectable() != null && mTarget.getSelectable().isDestroyed())
 			{
 				setIdle();
 				return;

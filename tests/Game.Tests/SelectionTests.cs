@@ -121,10 +121,14 @@ namespace Planetbase.Tests
 			CameraManager.getInstance().scrollToPosition(position);
 			module = Module.create(position, 1, TypeList<ModuleType, ModuleTypeList>.find<ModuleTypeSolarPanel>());
 			module.onPlaced();
+			Character builder = Character.create(TypeList<Specialization, SpecializationList>.find<Worker>(), position + Vector3.forward * 20.0f, Location.Exterior);
+			builder.startWalking(module);
 			Play.frames(15);
 			Play.clickAt(position);
 			Play.press("Recycle");
 			Assert.True(module.isDestroyed());
+			// Who walked to it stops
+			Assert.NotSame(module, builder.getTarget()?.getSelectable());
 			Assert.Equal(after.getAmount(ResourceTypeList.MetalInstance), Resource.getTotalAmounts().getAmount(ResourceTypeList.MetalInstance));
 		}
 
