@@ -755,7 +755,7 @@ namespace Planetbase
 			mOnBuiltCallback.Invoke(this);
 		}
 		/// Play the default animation of the construction
-		protected void playDefaultAnimation(bool value, WrapMode wrapMode)
+		protected void playDefaultAnimation(bool play, WrapMode wrapMode)
 		{
 			mCurrentAnimationState = null;
 			if (mModel != null)
@@ -763,7 +763,7 @@ namespace Planetbase
 				Animation animation = mModel.GetComponent<Animation>();
 				if (animation != null)
 				{
-					if (value)
+					if (play)
 					{
 						string animationName = animation.clip.name;
 						mCurrentAnimationState = animation[animationName];

@@ -323,9 +323,9 @@ namespace Planetbase
 				}
 			}
 		}
-		protected void updateIndicator(Indicator indicator, float decreaseAMount, SignType signType)
+		protected void updateIndicator(Indicator indicator, float decreaseAmount, SignType signType)
 		{
-			indicator.decrease(decreaseAMount);
+			indicator.decrease(decreaseAmount);
 
 			updateSign(indicator, signType);
 		}
