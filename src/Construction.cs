@@ -269,7 +269,7 @@ namespace Planetbase
 				mTimeBuilt += timeStep;
 			}
 			//
-			if (mLocked && (int)mConditionIndicator.getLevel() > (int)IndicatorLevel.Warning)
+			if (mLocked && mConditionIndicator.getLevel() > IndicatorLevel.Warning)
 			{
 				setLocked( false );
 			}

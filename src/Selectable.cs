@@ -559,7 +559,7 @@ namespace Planetbase
 		#region Audio related
 		public int playSound(GameSoundDefinition sound)
 		{
-			return AudioPlayer.getInstance().play((SoundDefinition)sound, this);
+			return AudioPlayer.getInstance().play(sound, this);
 		}
 		public int playSoundLoop(GameSoundDefinition sound)
 		{
