@@ -1,6 +1,6 @@
 /*
  * An unloaded character with suboptimal health or any active condition heads to a free component
- * found with flag 64; carrying something blocks this.
+ * flagged Healing; carrying something blocks this.
  */
 namespace Planetbase
 {
@@ -12,7 +12,7 @@ namespace Planetbase
 			{
 				if (character.isStatusSuboptimal(CharacterIndicator.Health) || character.getCondition() != null)
 				{
-					ConstructionComponent component = ConstructionComponent.findFree(character, 64);
+					ConstructionComponent component = ConstructionComponent.findFree(character, ConstructionComponent.Flag.Healing);
 					if (component != null)
 					{
 						return goTarget(character, component);
