@@ -24,7 +24,7 @@ namespace Planetbase
 
 			ComponentType componentType = getComponent().getComponentType();
 			// Recover all statuses that the component recovers.
-			for( int statusIndex = 0; statusIndex < 8; ++statusIndex )
+			for( int statusIndex = 0; statusIndex < (int)CharacterIndicator.Count; ++statusIndex )
 			{
 				CharacterIndicator indicator = (CharacterIndicator)statusIndex;
 				// A time that is not positive means the component does not recover that status.

@@ -77,7 +77,7 @@ namespace Planetbase
 			ResourceType resourceType = resource.getResourceType();
 
 			// Recover all statuses that the component recovers.
-			for( int statusIndex = 0; statusIndex < 8; ++statusIndex )
+			for( int statusIndex = 0; statusIndex < (int)CharacterIndicator.Count; ++statusIndex )
 			{
 				// Indicator values 0 to 7 are each checked; each step adds timeStep over the
 				// recovery time, e.g. a step of 0.5 with a time of 100 adds 0.005.
