@@ -11,21 +11,21 @@ namespace Planetbase
 			if (!character.isLoaded() && Singleton<SecurityManager>.getInstance().isSpecializationCombating(character.getSpecialization()))
 			{
 				// Each bonus adds 2 to the count and 200 to the distance; with both, 9 and 600.
-				int minOtherAttackingCount = 5;
-				float serviceDistance = 200.0f;
+				int otherAttackersLimit = 5;
+				float maxDistance = 200.0f;
 				if (character.getSpecialization().hasFlag(32))
 				{
-					minOtherAttackingCount += 2;
-					serviceDistance += 200.0f;
+					otherAttackersLimit += 2;
+					maxDistance += 200.0f;
 				}
 				if (character.hasStatusFlag(1))
 				{
-					minOtherAttackingCount += 2;
-					serviceDistance += 200.0f;
+					otherAttackersLimit += 2;
+					maxDistance += 200.0f;
 				}
 
 				// Go find an intruder
-				Human intruder = Human.findNearestDetectedIntruder(character, minOtherAttackingCount, serviceDistance);
+				Human intruder = Human.findNearestDetectedIntruder(character, otherAttackersLimit, maxDistance);
 				if (intruder != null)
 				{
 					Target target = new Target(intruder);
