@@ -19,10 +19,9 @@ namespace Planetbase
 				!character.isIndicatorLow(CharacterIndicator.Oxygen) && 
 				character.isIndicatorLessOrEqual(mIndicator, mLevelThreshold))
 			{
-				Location location = character.getLocation();
 				// Outside, the fetch goes ahead only if an operational module found with flag 4
 				// exists; without one the rule returns false.
-				if (location == Location.Exterior)
+				if (character.getLocation() == Location.Exterior)
 				{
 					Module module = Module.findOperational(character, 4, int.MaxValue);
 					if (module == null)
