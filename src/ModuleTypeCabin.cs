@@ -10,7 +10,7 @@ namespace Planetbase
 	{
 		public ModuleTypeCabin()
 		{
-			mFlags = 1024 | 2048 | Module.FlagLight;
+			mFlags = ModuleFlags.SingleExit | 2048 | Module.FlagLight;
 			mLayoutType = LayoutType.Circular;
 			mMaxSize = 3;
 			mDefaultSize = 1;

@@ -8,7 +8,7 @@ namespace Planetbase
 	{
 		public ModuleTypeMine()
 		{
-			mFlags = 2 | 256 | ModuleFlags.ExteriorOnly;
+			mFlags = Construction.Flag.Mining | 256 | ModuleFlags.ExteriorOnly;
 			mExterior = true;
 			mMinSize = 1;
 			mMaxSize = 1;

@@ -7,7 +7,7 @@ namespace Planetbase
 	{
 		public ModuleTypeStorage()
 		{
-			mFlags = 8 | Module.FlagLight;
+			mFlags = Construction.Flag.Storage | Module.FlagLight;
 			mLayoutType = LayoutType.Circular;
 			mMinSize = 1;
 			mMaxSize = 4;
