@@ -8,7 +8,7 @@ namespace Planetbase
 		public Constructor()
 		{
 			mName = StringList.get("constructor");
-			mFlags = 10;
+			mFlags = Character.Flag.Build | Character.Flag.UsesSparks;
 			mValue = 300;
 		}
 	}

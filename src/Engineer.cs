@@ -8,7 +8,7 @@ namespace Planetbase
 		public Engineer()
 		{
 			mName = StringList.get("engineer");
-			mFlags = 12;
+			mFlags = 4 | Character.Flag.UsesSparks;
 		}
 	}
 }

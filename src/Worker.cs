@@ -8,7 +8,7 @@ namespace Planetbase
 		public Worker()
 		{
 			mName = StringList.get("worker");
-			mFlags = 3;
+			mFlags = 1 | Character.Flag.Build;
 		}
 	}
 }
