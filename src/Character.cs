@@ -679,8 +679,7 @@ namespace Planetbase
 		// Lets go of the carried resource, leaving it in that state
 		public void unloadResource(Resource.State state)
 		{
-			Resource resource = releaseResource();
-			resource.drop(state);
+			releaseResource().drop(state);
 		}
 
 		// Puts the carried resource in a free storage slot of the module
