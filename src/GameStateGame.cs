@@ -971,7 +971,7 @@ namespace Planetbase
 			}
 		
 				// ...for mine requirement.
-			if(mPlacedModuleType.hasFlag(2))
+			if(mPlacedModuleType.hasFlag(Construction.Flag.Mining))
 			{
 				hintText += StringList.get("hint_placement_mine") + "\n";
 			}
