@@ -59,7 +59,7 @@ namespace Planetbase
 
 		private GameObject createPlanet(Planet planet, int index)
 		{
-			GameObject go = (GameObject)GameObject.Instantiate(planet.getPrefab());
+			GameObject go = GameObject.Instantiate(planet.getPrefab());
 			go.name = "Planet (" + planet.GetType().Name + ")";
 			go.transform.localScale = new Vector3(PlanetSelectScale, PlanetSelectScale, PlanetSelectScale);
 			go.transform.SetParent(mScene.transform, false);
