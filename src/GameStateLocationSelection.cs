@@ -193,7 +193,7 @@ namespace Planetbase
 				Colony colony = Singleton<Colony>.getInstance();
 				colony.setName(GUI.TextField(new Rect(textRect.x, textRect.y, Screen.height * 0.25f, lineHeight * 0.75f), Singleton<Colony>.getInstance().getName(), textFieldStyle));
 				colony.setLatitude(getLatitudeInt());
-				colony.setLongitude(getLogitudeInt());
+				colony.setLongitude(getLongitudeInt());
 				
 				textRect.y += lineHeight * 2;
 				GUI.Label(textRect, StringList.get("location"), labelStyle);
@@ -212,7 +212,7 @@ namespace Planetbase
 					GUI.enabled = Singleton<Colony>.getInstance().isValidName();
 					if (mGuiRenderer.renderTitleButton(buttonRect, StringList.get("start_game"), FontSize.VeryLarge))
 					{
-						Debug.Log("Selected location: lat: " + getLatitudeInt() + ", lon: " + getLogitudeInt());
+						Debug.Log("Selected location: lat: " + getLatitudeInt() + ", lon: " + getLongitudeInt());
 						GameManager.getInstance().setGameStateGameNew(getSeed(), mSelectedPlanet);
 					}
 				}
@@ -232,7 +232,7 @@ namespace Planetbase
 		
 		private string getLocationString()
 		{
-			return Util.getLocationString(getLatitudeInt(), getLogitudeInt());
+			return Util.getLocationString(getLatitudeInt(), getLongitudeInt());
 		}
 		
 		private void renderTitle(string text)
@@ -401,7 +401,7 @@ namespace Planetbase
 			Colony colony = Singleton<Colony>.getInstance();
 			colony.setName(StringList.get("base") + " " + PlanetManager.getCurrentPlanet().getLetter() + Random.Range(1, 100));
 			colony.setLatitude(getLatitudeInt());
-			colony.setLongitude(getLogitudeInt());
+			colony.setLongitude(getLongitudeInt());
 		}
 		
 		private void onLocationSelectCancelled()
@@ -432,7 +432,7 @@ namespace Planetbase
 
 		private int getSeed()
 		{
-			return getLogitudeInt() * 1000 + getLatitudeInt();
+			return getLongitudeInt() * 1000 + getLatitudeInt();
 		}
 
 		public override bool shouldFadeIn()
@@ -445,7 +445,7 @@ namespace Planetbase
 			return Mathf.FloorToInt(mLatitude);
 		}
 
-		private int getLogitudeInt()
+		private int getLongitudeInt()
 		{
 			return Mathf.FloorToInt(mLongitude);
 		}
