@@ -49,14 +49,14 @@ namespace Planetbase
         {
             // The split is taken once from the unhighlighted text and reused for every
             // smartHighlight call below.
-            string[] separators = message.Split(Util.Separators);
+            string[] words = message.Split(Util.Separators);
 
             int count = TypeList<ModuleType, ModuleTypeList>.getCount();
             for (int i = 0; i < count; ++i)
             {
                 string moduleTypeName = TypeList<ModuleType, ModuleTypeList>.get()[i].getName();
 
-                Util.smartHighlight(ref message, separators, moduleTypeName);
+                Util.smartHighlight(ref message, words, moduleTypeName);
             }
 
             count = TypeList<ComponentType, ComponentTypeList>.getCount();
@@ -64,7 +64,7 @@ namespace Planetbase
             {
                 string componentTypeName = TypeList<ComponentType, ComponentTypeList>.get()[i].getName();
 
-                Util.smartHighlight(ref message, separators, componentTypeName);
+                Util.smartHighlight(ref message, words, componentTypeName);
             }
 
             count = TypeList<ResourceType, ResourceTypeList>.getCount();
@@ -72,7 +72,7 @@ namespace Planetbase
             {
                 string resourceName = TypeList<ResourceType, ResourceTypeList>.get()[i].getName();
 
-                Util.smartHighlight(ref message, separators, resourceName);
+                Util.smartHighlight(ref message, words, resourceName);
             }
 
             count = TypeList<Specialization, SpecializationList>.getCount();
@@ -80,7 +80,7 @@ namespace Planetbase
             {
                 string specializationName = TypeList<Specialization, SpecializationList>.get()[i].getName();
 
-                Util.smartHighlight(ref message, separators, specializationName);
+                Util.smartHighlight(ref message, words, specializationName);
             }
 
             // The colony ship and render-tops strings are highlighted only when the message
@@ -88,13 +88,13 @@ namespace Planetbase
             string colonyShip = StringList.get("colony_ship");
             if (message.Contains(colonyShip))
             {
-                Util.smartHighlight(ref message, separators, colonyShip);
+                Util.smartHighlight(ref message, words, colonyShip);
             }
 
             string rendersTops = StringList.get("tooltip_render_tops");
             if (message.Contains(rendersTops))
             {
-                Util.smartHighlight(ref message, separators, rendersTops);
+                Util.smartHighlight(ref message, words, rendersTops);
             }
 
             return message;
@@ -184,7 +184,7 @@ namespace Planetbase
         public bool anyTasksWaiting()
         {
             bool anyWaiting = false;
-            bool allQueuedBeforeDone = true;
+            bool nonePending = true;
             if (mTasks.Count == 0)
             {
                 return false;
@@ -198,11 +198,11 @@ namespace Planetbase
                 }
                 else if (!mTasks[i].isDone())
                 {
-                    allQueuedBeforeDone = false;
+                    nonePending = false;
                 }
             }
 
-            return anyWaiting && allQueuedBeforeDone;
+            return anyWaiting && nonePending;
         }
 
         public string getMessagePost()
@@ -239,7 +239,7 @@ namespace Planetbase
         public bool update()
         {
             bool anyDone = false;
-            bool allDoneBeforeQueued = true;
+            bool allEarlierDoneOrWaiting = true;
             int taskCount = mTasks.Count;
 
             for (int i = 0; i < taskCount; ++i)
@@ -248,7 +248,7 @@ namespace Planetbase
 
                 if (!task.isDone())
                 {
-                    if (task.update(allDoneBeforeQueued))
+                    if (task.update(allEarlierDoneOrWaiting))
                     {
                         anyDone = true;
                     }
@@ -259,7 +259,7 @@ namespace Planetbase
                 if (!task.isDone() &&
                     !task.isWaiting())
                 {
-                    allDoneBeforeQueued = false;
+                    allEarlierDoneOrWaiting = false;
                 }
             }
 
