@@ -269,8 +269,7 @@ namespace Planetbase
         {
             if (mResourceContainer != null)
             {
-                Resource resource = mResourceContainer.extract(resourceType);
-                return resource;
+                return mResourceContainer.extract(resourceType);
             }
 
             return null;
