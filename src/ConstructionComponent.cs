@@ -311,7 +311,7 @@ namespace Planetbase
 
             if (Singleton<DebugManager>.getInstance().showExtraDescriptionInfo())
             {
-                for (int index = 0; index < 8; ++index)
+                for (int index = 0; index < (int)CharacterIndicator.Count; ++index)
                 {
                     CharacterIndicator characterIndex = (CharacterIndicator)index;
                     float statusRecoveryTime = mComponentType.getStatusRecoveryTime(characterIndex);
