@@ -313,11 +313,11 @@ namespace Planetbase
             {
                 for (int index = 0; index < (int)CharacterIndicator.Count; ++index)
                 {
-                    CharacterIndicator characterIndex = (CharacterIndicator)index;
-                    float statusRecoveryTime = mComponentType.getStatusRecoveryTime(characterIndex);
+                    CharacterIndicator indicator = (CharacterIndicator)index;
+                    float statusRecoveryTime = mComponentType.getStatusRecoveryTime(indicator);
                     if (statusRecoveryTime > 0.0f)
                     {
-                        description += characterIndex.ToString() + " recovery: " + statusRecoveryTime + "s\n";
+                        description += indicator.ToString() + " recovery: " + statusRecoveryTime + "s\n";
                     }
                 }
 
@@ -758,9 +758,9 @@ namespace Planetbase
                 {
                     if (mSurveyedConstructions != null)
                     {
-                        for (int i = mSurveyedConstructions.Count, a = 0; a < i; a++)
+                        for (int count = mSurveyedConstructions.Count, i = 0; i < count; i++)
                         {
-                            mSurveyedConstructions[a].setSurveyorComponent(null);
+                            mSurveyedConstructions[i].setSurveyorComponent(null);
                         }
 
                         mSurveyedConstructions.Clear();
@@ -1278,13 +1278,13 @@ namespace Planetbase
 
                     mNextProductionPosition = (mNextProductionPosition + 1) % resourcePoints.Count;
 
-                    Vector3 localPosition = resourcePoints[mNextProductionPosition];
-                    Vector3 normal;
-                    if (PhysicsUtil.findFloor(localPosition, out normal, 5120))
+                    Vector3 position = resourcePoints[mNextProductionPosition];
+                    Vector3 floor;
+                    if (PhysicsUtil.findFloor(position, out floor, 5120))
                     {
-                        if (normal.y - getPosition().y < 2)
+                        if (floor.y - getPosition().y < 2)
                         {
-                            Resource resource = Resource.create(resourceType, subtype, localPosition, Location.Interior);
+                            Resource resource = Resource.create(resourceType, subtype, position, Location.Interior);
                             resource.setRotation(mObject.transform.rotation);
                             resource.drop(Resource.State.Idle);
                         }
