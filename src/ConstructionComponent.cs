@@ -1612,7 +1612,7 @@ namespace Planetbase
 
         public static ConstructionComponent findUnoperated(Character character, Specialization specialization, bool highPriority)
         {
-            float closestSqrDistance = float.MaxValue;
+            float closestDistance = float.MaxValue;
             ConstructionComponent closestComponent = null;
             ResourceAmounts currentTotalResources = Resource.getTotalAmounts();
 
@@ -1626,18 +1626,18 @@ namespace Planetbase
                     {
                         if (component.getPotentialUserCount(character) == 0 && (!highPriority || component.getParentConstruction().isHighPriority()))
                         {
-                            float sqrDistance = (component.getPosition() - character.getPosition()).magnitude;
+                            float distance = (component.getPosition() - character.getPosition()).magnitude;
 
                             ResourceType productionResource = null;
                             if (componentType.getProduction() != null)
                             {
                                 productionResource = componentType.getProduction()[0].getResourceType();
-                                sqrDistance += currentTotalResources.getAmount(productionResource) * 5.0f;
+                                distance += currentTotalResources.getAmount(productionResource) * 5.0f;
                             }
 
-                            if (sqrDistance < closestSqrDistance)
+                            if (distance < closestDistance)
                             {
-                                closestSqrDistance = sqrDistance;
+                                closestDistance    = distance;
                                 closestComponent   = component;
                             }
                         }
@@ -1761,7 +1761,7 @@ namespace Planetbase
 
         public static ConstructionComponent findDamaged(Character character, Specialization specialization)
         {
-            float closestSqrDistance = float.MaxValue;
+            float closestDistance = float.MaxValue;
             ConstructionComponent closestComponent = null;
 
             for (int i = 0, a = mComponents.Count; i < a; ++i)
@@ -1769,15 +1769,15 @@ namespace Planetbase
                 ConstructionComponent component = mComponents[i];
                 if (component.isDamaged(specialization) && component.isBuilt() && component.getPotentialUserCount(character) == 0)
                 {
-                    float sqrDistance = (component.getPosition() - character.getPosition()).magnitude;
+                    float distance = (component.getPosition() - character.getPosition()).magnitude;
 
-                    if (component.isHighPriority()) sqrDistance -= 100.0f;
-                    if (component.mConditionIndicator.isVeryLow()) sqrDistance -= 10.0f;
-                    else if (component.mConditionIndicator.isExtremelyLow()) sqrDistance -= 20.0f;
+                    if (component.isHighPriority()) distance -= 100.0f;
+                    if (component.mConditionIndicator.isVeryLow()) distance -= 10.0f;
+                    else if (component.mConditionIndicator.isExtremelyLow()) distance -= 20.0f;
 
-                    if (sqrDistance < closestSqrDistance)
+                    if (distance < closestDistance)
                     {
-                        closestSqrDistance = sqrDistance;
+                        closestDistance = distance;
                         closestComponent = component;
                     }
                 }
@@ -1799,9 +1799,9 @@ namespace Planetbase
                     List<ResourceType> neededResources = component.getPredictedNeededResources(character);
                     if (neededResources != null && neededResources.Contains(resourceType))
                     {
-                        float sqrDistance   = (character.getPosition() - component.getPosition()).magnitude;
+                        float distance      = (character.getPosition() - component.getPosition()).magnitude;
                         float storageRatio  = component.getStorageRatio();
-                        float score = sqrDistance + storageRatio * storageMultiplier;
+                        float score = distance + storageRatio * storageMultiplier;
 
                         if (score < bestScore)
                         {
