@@ -60,7 +60,7 @@ public class SandstormManager : Singleton<SandstormManager>
                     onStart();
                 }
                 
-                updatePositon();
+                updatePosition();
 
                 mTime += timeStep;
                 float factor = mTime / mSandstormTime;
@@ -132,7 +132,7 @@ public class SandstormManager : Singleton<SandstormManager>
         mParticleSystem.playbackSpeed = TimeManager.getInstance().getReducedTimeScale();
         mOriginalEmissionRate = mParticleSystem.emissionRate;
 
-        updatePositon();
+        updatePosition();
 
         MessageLog.getInstance().addMessage(new Message(StringList.get("message_sandstorm_now"), ResourceList.StaticIcons.MessageAlert, Message.FlagWarning));
 
@@ -155,7 +155,7 @@ public class SandstormManager : Singleton<SandstormManager>
         }
     }
 
-    private void updatePositon()
+    private void updatePosition()
     {
         Transform entranceTransform = CameraManager.getInstance().getTransform();
         Vector3 particlesPosition = entranceTransform.position + entranceTransform.forward * 30.0f;
