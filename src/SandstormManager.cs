@@ -157,8 +157,8 @@ public class SandstormManager : Singleton<SandstormManager>
 
     private void updatePosition()
     {
-        Transform entranceTransform = CameraManager.getInstance().getTransform();
-        Vector3 particlesPosition = entranceTransform.position + entranceTransform.forward * 30.0f;
+        Transform cameraTransform = CameraManager.getInstance().getTransform();
+        Vector3 particlesPosition = cameraTransform.position + cameraTransform.forward * 30.0f;
         particlesPosition.y = 250.0f/25.0f;
         mParticles.transform.position = particlesPosition;
         mParticles.transform.position -= mParticles.transform.forward * 100.0f;
