@@ -127,7 +127,7 @@ public class SandstormManager : Singleton<SandstormManager>
     {
         TimeManager.getInstance().setNormalSpeed();
 
-        mParticles = Object.Instantiate(ResourceList.getInstance().Particles.Sandstorm) as GameObject;
+        mParticles = Object.Instantiate(ResourceList.getInstance().Particles.Sandstorm);
         mParticleSystem = mParticles.GetComponent<ParticleSystem>();
         mParticleSystem.playbackSpeed = TimeManager.getInstance().getReducedTimeScale();
         mOriginalEmissionRate = mParticleSystem.emissionRate;
