@@ -29,7 +29,7 @@ public class Message
     private int mFlags;
     private GuiDefinitions.Callback mCallback;
     private object mParameter;
-    private Message mCondendensedMessage;
+    private Message mCondensedMessage;
 
     // Common messages
     public static Message StructuresBuilt;
@@ -267,14 +267,14 @@ public class Message
         mTargetIcon = targetIcon;
     }
 
-    public void setCondensedMessage(Message condendensedMessage)
+    public void setCondensedMessage(Message condensedMessage)
     {
-        mCondendensedMessage = condendensedMessage;
+        mCondensedMessage = condensedMessage;
     }
 
     public Message getCondensedMessage()
     {
-        return mCondendensedMessage;
+        return mCondensedMessage;
     }
 
     public void setTargetPosition(Vector3 targetPosition)
