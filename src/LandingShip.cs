@@ -508,8 +508,7 @@ namespace Planetbase
 		private float getSpeed()
 		{
 			float distance = (getPosition() - mTargetModule.getPosition()).magnitude;
-			float speed = Speed * Mathf.Min(2000.0f / 100.0f, distance) * 0.05f;
-			return speed;
+			return Speed * Mathf.Min(2000.0f / 100.0f, distance) * 0.05f;
 		}
 
 		protected Vector3 getSpawnPosition(int i)
