@@ -297,9 +297,9 @@ namespace Planetbase
 
 		private void updateLanding(float timeStep)
 		{
-			Vector3 landingPos = getPosition();
+			Vector3 shipPos = getPosition();
 			Vector3 targetPos = mTargetModule.getFloorPosition();
-			float distance = (landingPos - targetPos).magnitude;
+			float distance = (shipPos - targetPos).magnitude;
 			if(distance < 5.0f && !mGearDeployed)
 			{
 				mGearDeployed = true;
@@ -320,10 +320,10 @@ namespace Planetbase
 			{
 				mVelocity = mVelocity * 0.5f;
 				mRotationSpeed *= 0.5f;
-				Vector3 distanceVector = (targetPos - getPosition()).normalized;
-				if(distanceVector.magnitude > 0.01f)
+				Vector3 direction = (targetPos - getPosition()).normalized;
+				if(direction.magnitude > 0.01f)
 				{
-					mObject.transform.position += distanceVector * Mathf.Min(timeStep, distance);
+					mObject.transform.position += direction * Mathf.Min(timeStep, distance);
 				}
 			}
 			else
