@@ -10,12 +10,12 @@ namespace Planetbase
 {
     public class SignManager : Singleton<SignManager>
     {
-        private Texture2D[] mSignTypes;
+        private Texture2D[] mTextures;
 
         public SignManager()
         {
             // Every SignType cast to int must be below 14. Slots with no add call stay null.
-            mSignTypes = new Texture2D[14];
+            mTextures = new Texture2D[14];
             
             add(SignType.Power, "warning_power");
             add(SignType.Oxygen, "warning_oxygen");
@@ -31,23 +31,23 @@ namespace Planetbase
             add(SignType.HighPriority, "warning_high_priority");
         }
 
-        private void add(SignType signType, string texturePath)
+        private void add(SignType signType, string textureName)
         {
             // All textures are loaded from the Textures/WarningSigns folder, with the given name
             // appended.
-            Texture2D texture = ResourceList.loadTexture("Textures/WarningSigns/" + texturePath);
+            Texture2D texture = ResourceList.loadTexture("Textures/WarningSigns/" + textureName);
 
             if (texture == null)
             {
-                Debug.LogWarning("Could not load indicator texture: " + texturePath);
+                Debug.LogWarning("Could not load indicator texture: " + textureName);
             }
 
-            mSignTypes[(int)signType] = texture;
+            mTextures[(int)signType] = texture;
         }
 
         public Texture2D getTexture(SignType type)
         {
-            return mSignTypes[(int)type];
+            return mTextures[(int)type];
         }
     }
 }
