@@ -294,7 +294,7 @@ namespace Planetbase
                 mConditionIndicator.decrease(timeStep / mModuleType.getConditionDecayTime(mSizeIndex));
             }
 
-            if(hasFlag(262144) && isBuilt())
+            if(hasFlag(FlagOperationspace) && isBuilt())
             {
                 if(mOperatorComponent == null && !mDescriptionItems.contains(DescriptionItem.Unoperated))
                 {
@@ -1150,7 +1150,7 @@ namespace Planetbase
             base.onBuilt();
 
             NavigationGraph.getExterior().addBlocker(getPosition(), getNavRadius());
-            if (hasFlag(2))
+            if (hasFlag(Construction.Flag.Mining))
             {
                 createMineNavigationNodes();
             }
@@ -1170,7 +1170,7 @@ namespace Planetbase
 
             initPowerDescription(getMaxPowerGeneration());
             initWaterDescription(getMaxWaterGeneration());
-            if (hasFlag(8) && mResourceStorage == null)
+            if (hasFlag(Construction.Flag.Storage) && mResourceStorage == null)
             {
                 mResourceStorage = new ResourceStorage(getFloorPosition(), getRadius());
                 mResourceStorageIndicator.setValue(0.0f);
@@ -1181,7 +1181,7 @@ namespace Planetbase
             {
                 mDescriptionItems.add(new DescriptionItem(mModuleType.getPrestige().ToString(), ResourceList.StaticIcons.Prestige, StringList.get("prestige") + ": " + prestige, null));
             }
-            if (mModuleType.hasFlag(1024))
+            if (mModuleType.hasFlag(ModuleFlags.SingleExit))
             {
                 mDescriptionItems.add(new DescriptionItem(string.Empty, ResourceList.StaticIcons.DeadEnd, StringList.get("tooltip_dead_end"), null));
             }
@@ -1209,12 +1209,12 @@ namespace Planetbase
 
         private void createIndicators()
         {
-            if (hasFlag(2))
+            if (hasFlag(Construction.Flag.Mining))
             {
                 ResourceType ore = ResourceTypeList.OreInstance;
                 mProductionProgressIndicator = new Indicator(StringList.get("production_progress", ore.getName()), ore.getIcon(), IndicatorType.Progress, 0.0f, 1.0f, SignType.Unknown);
             }
-            if (hasFlag(8))
+            if (hasFlag(Construction.Flag.Storage))
             {
                 Texture2D commonIcon = TypeList<ModuleType, ModuleTypeList>.find<ModuleTypeStorage>().getIcon();
                 mResourceStorageIndicator = new Indicator(StringList.get("storage"), commonIcon, IndicatorType.Progress, 0.0f, 1.0f, SignType.Unknown);
@@ -1612,7 +1612,7 @@ namespace Planetbase
         #region Mining
         private void updateMining(float timeStep)
         {
-            if (hasFlag(2) && anyInteractions() && isBuilt())
+            if (hasFlag(Construction.Flag.Mining) && anyInteractions() && isBuilt())
             {
                 ResourceType ore = ResourceTypeList.OreInstance;
 
@@ -1756,7 +1756,7 @@ namespace Planetbase
         #region Editing
         public bool canPlaceModule(Vector3 position, Vector3 normal, float size)
         {
-            if (hasFlag(2))
+            if (hasFlag(Construction.Flag.Mining))
             { // Mines must be placed against the terrain.
                 if (position.y < 1.0f || position.y > 3.0f)
                 {
@@ -1771,7 +1771,7 @@ namespace Planetbase
                 }
             }
 
-            if (!hasFlag(2))
+            if (!hasFlag(Construction.Flag.Mining))
             {
                 // Make sure there are no too steep restrictions, try the edges of the module.
                 Vector3 testedPosition;
@@ -1851,7 +1851,7 @@ namespace Planetbase
             }
 
             // Orient mines away from the terrain wall.
-            if (hasFlag(2))
+            if (hasFlag(Construction.Flag.Mining))
             {
                 Vector3 mountainDirection = new Vector3(normal.x, 0.0f, normal.z);
                 mountainDirection.Normalize();
@@ -2414,11 +2414,11 @@ namespace Planetbase
             {
                 return Category.Airlock;
             }
-            if (hasFlag(2))
+            if (hasFlag(Construction.Flag.Mining))
             {
                 return Category.Mine;
             }
-            if (hasFlag(8))
+            if (hasFlag(Construction.Flag.Storage))
             {
                 return Category.Storage;
             }
