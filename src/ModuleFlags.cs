@@ -1,6 +1,6 @@
 /*
  * Named module flags, bits of a ModuleType's flag set tested through hasFlag. They share one set
- * of values with the numbers Module.cs tests and with Construction.Flag and Module.FlagX.
+ * of values with Construction.Flag and Module.FlagX.
  */
 namespace Planetbase
 {
