@@ -1,6 +1,6 @@
 /*
  * Bits of a component type's flags, tested through ComponentType.hasFlag. The files also test some
- * bits by number: 4 bot self-repair, 64 healing (Heal), 256 wall-mounted, 65536 flush with the
+ * bits by number: 4 bot self-repair, 256 wall-mounted, 65536 flush with the
  * wall, 524288 turned to the grid walls, 2097152 turned when off centre, 16777216 orientation from
  * the position.
  */
