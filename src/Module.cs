@@ -120,7 +120,6 @@ namespace Planetbase
             mSizeIndex = sizeIndex;
             mObject.transform.localRotation = Quaternion.Euler(0, UnityEngine.Random.Range(0.0f, 360.0f), 0);
 
-            mSizeIndex = sizeIndex;
             createIndicators();
             mOxygenIndicator.setValue(getLocation() == Location.Exterior ? -1f : 0f);
             if (mModuleType.getWaterStorageCapacity(getSizeFactor()) > 0)
