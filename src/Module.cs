@@ -356,11 +356,11 @@ namespace Planetbase
                 {
                     if (hasFlag(64))
                     {
-                        maxPowerGeneration = (int)Mathf.RoundToInt(EnvironmentManager.getInstance().getWindIndicator().getValue() * maxPowerGeneration);
+                        maxPowerGeneration = Mathf.RoundToInt(EnvironmentManager.getInstance().getWindIndicator().getValue() * maxPowerGeneration);
                     }
                     if (hasFlag(128))
                     {
-                        maxPowerGeneration = (int)Mathf.RoundToInt(EnvironmentManager.getInstance().getLightAmount() * maxPowerGeneration);
+                        maxPowerGeneration = Mathf.RoundToInt(EnvironmentManager.getInstance().getLightAmount() * maxPowerGeneration);
                     }
 
                     // Condition affects electricity.
@@ -1499,7 +1499,7 @@ namespace Planetbase
         {
             if (mPowerStorageIndicator != null && mPowerStorageIndicator.isValidValue())
             {
-                return (int)Mathf.RoundToInt(mPowerStorageIndicator.getValue());
+                return Mathf.RoundToInt(mPowerStorageIndicator.getValue());
             }
             return 0;
         }
@@ -1507,7 +1507,7 @@ namespace Planetbase
         {
             if (mWaterStorageIndicator != null && mWaterStorageIndicator.isValidValue())
             {
-                return (int)Mathf.RoundToInt(mWaterStorageIndicator.getValue());
+                return Mathf.RoundToInt(mWaterStorageIndicator.getValue());
             }
             return 0;
         }
