@@ -390,8 +390,7 @@ namespace Planetbase
         {
             if(mModuleType.hasFlag(64))
             {
-                float animationSpeed = base.getAnimationSpeed() * EnvironmentManager.getInstance().getWindIndicator().getValue();
-                return animationSpeed;
+                return base.getAnimationSpeed() * EnvironmentManager.getInstance().getWindIndicator().getValue();
             }
 
             return base.getAnimationSpeed();
@@ -593,8 +592,7 @@ namespace Planetbase
         {
             if (hasFlag(524288) && mObjectMobile != null)
             {
-                bool isOperational = (this.isOperational() && !isUnoperated());
-                if (isOperational)
+                if (isOperational() && !isUnoperated())
                 {
                     // If animation exists check that it is not playing.
                     if ((mAnimation == null || !mAnimation.isPlaying))
@@ -2065,9 +2063,7 @@ namespace Planetbase
                 valid = isValidLayoutPosition(component);
             }
 
-            bool intersects = intersectsAnyComponents(component);
-
-            return !intersects && valid;
+            return !intersectsAnyComponents(component) && valid;
         }
         private void snapToComponentLocation(ConstructionComponent component)
         {
@@ -2459,8 +2455,7 @@ namespace Planetbase
 
                 direction = buildTask.getBuildDirection(direction);
 
-                Vector3 target = buildTask.getPosition() - direction * (buildTask.getExtents().z + 0.75f);
-                return target;
+                return buildTask.getPosition() - direction * (buildTask.getExtents().z + 0.75f);
             }
 
             direction = Vector3.forward;
