@@ -715,23 +715,21 @@ namespace Planetbase
                         // so it's ready to take down meteors if they are coming from above.
 
                         Vector3 dir = child.transform.forward;
-                        Vector3 flattendDirection = new Vector3(dir.x, 0.0f, dir.z);
-                        Vector3 flatend = flattendDirection.normalized;
-                        Vector3 flattendUp = (flatend + Vector3.up).normalized;
+                        Vector3 flattenedDirection = new Vector3(dir.x, 0.0f, dir.z).normalized;
+                        Vector3 flattenedUp = (flattenedDirection + Vector3.up).normalized;
                         // if it's too close, the vectors are too hard to rotate between, and the
                         // child keeps pointing forward.
-                        if (Vector3.Dot(dir, flattendUp) < 0.9961946f) // angle > 5 degrees
+                        if (Vector3.Dot(dir, flattenedUp) < 0.9961946f) // angle > 5 degrees
                         {
-                            child.transform.forward = Vector3.RotateTowards(dir, flattendUp, 0.03f, 2.0f);
+                            child.transform.forward = Vector3.RotateTowards(dir, flattenedUp, 0.03f, 2.0f);
                         }
                     }
                 }
                 else
                 {
                     Vector3 firingDirection = (mTargetMeteor.transform.position - child.transform.position).normalized;
-                    Vector3 flattendDirection = new Vector3(firingDirection.x, 0.0f, firingDirection.z);
-                    Vector3 flatend = flattendDirection.normalized;
-                    mobileParent.transform.forward = Vector3.RotateTowards(mobileParent.transform.forward, flatend, 0.3f, 2.0f);
+                    Vector3 flattenedDirection = new Vector3(firingDirection.x, 0.0f, firingDirection.z).normalized;
+                    mobileParent.transform.forward = Vector3.RotateTowards(mobileParent.transform.forward, flattenedDirection, 0.3f, 2.0f);
                     child.transform.forward = Vector3.RotateTowards(child.transform.forward, firingDirection, 0.3f, 2.0f);
                     GameObject laserPosition = mModel.findTaggedObject("AnchorPoint");
 
