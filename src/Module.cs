@@ -1126,7 +1126,7 @@ namespace Planetbase
             return true;
         }
 
-        private bool isHittingComponent(Vector3 position)
+        private bool isClearOfComponents(Vector3 position)
         {
             for (int i = 0; i < mComponents.Count; i++)
             {
@@ -2149,7 +2149,7 @@ namespace Planetbase
 
                 // Reject components that are too tightly placed.
                 Transform anchor = component.getAnchorPoint(-1);
-                if (anchor != null && !isHittingComponent(anchor.position))
+                if (anchor != null && !isClearOfComponents(anchor.position))
                 {
                     return false;
                 }
