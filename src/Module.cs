@@ -1688,7 +1688,7 @@ namespace Planetbase
                 direction.y = 0.0f;
                 direction.Normalize();
                 float radius = thisModule.getRadius();
-                float otherRadius = link.getRadius();
+                float linkRadius = link.getRadius();
 
                 Vector3 passageGap = thisCenter + direction * radius;
 
@@ -1727,7 +1727,7 @@ namespace Planetbase
                         MeshFilter meshFilter = child.GetComponent<MeshFilter>();
                         if (meshFilter != null)
                         {
-                            MeshUtil.makeSphericHole(meshFilter.mesh, localPosition + Vector3.up * FloorHeight * 2.5f, otherRadius);
+                            MeshUtil.makeSphericHole(meshFilter.mesh, localPosition + Vector3.up * FloorHeight * 2.5f, linkRadius);
                         }
                     }
                 }
