@@ -2799,21 +2799,21 @@ namespace Planetbase
         public static Module findLaser(Vector3 position)
         {
             int moduleNumber = mModules.Count;
-            float chargePercentage = 0.0f;
+            float highestCharge = 0.0f;
             Module returnModule = null;
-            float closestVistanceSquared = 250000f;
+            float maxDistanceSquared = 250000f;
             for (int i = 0; i < moduleNumber; i++)
             {
                 Module module = mModules[i];
                 if (module.hasFlag(2097152) && module.isOperational() && module.mTargetMeteor == null)
                 {
-                    if ((module.getPosition() - position).sqrMagnitude < closestVistanceSquared || DebugManager.getInstance().is100PercentInterceptionChance())
+                    if ((module.getPosition() - position).sqrMagnitude < maxDistanceSquared || DebugManager.getInstance().is100PercentInterceptionChance())
                     {
                         float charge = module.mLaserChargeIndicator.getValue();
-                        if (charge > 0.5f && charge > chargePercentage)
+                        if (charge > 0.5f && charge > highestCharge)
                         {
                             returnModule = module;
-                            chargePercentage = charge;
+                            highestCharge = charge;
                         }
                     }
                 }
