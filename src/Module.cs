@@ -1401,7 +1401,7 @@ namespace Planetbase
                 mModel.transform.SetParent(mObject.transform, false);
 
                 // Assign the module layer.
-                mModel.layer = 11; // Module
+                mModel.layer = Layers.Constructions; // Module
                 mModel.disablePhysics();
             }
             mAnimation = mModel.GetComponent<Animation>();
@@ -1988,7 +1988,7 @@ namespace Planetbase
 
         private void setupLayers()
         {
-            mModel.setLayerRecursive(11);
+            mModel.setLayerRecursive(Layers.Constructions);
             if (getLocation() == Location.Interior)
             {
                 if (mObjectFloor != null)
