@@ -1009,11 +1009,11 @@ namespace Planetbase
         // Check if there is any connection in the map
         public static bool any()
         {
-            int modulesCount = mConstructions.Count;
-            for (int i = 0; i < modulesCount; ++i)
+            int constructionCount = mConstructions.Count;
+            for (int i = 0; i < constructionCount; ++i)
             {
-                Construction constructions = mConstructions[i];
-                if (constructions is Connection)
+                Construction construction = mConstructions[i];
+                if (construction is Connection)
                 {
                     return true;
                 }
@@ -1025,11 +1025,11 @@ namespace Planetbase
         // Check if there is any built connection in the map
         public static bool anyBuilt()
         {
-            int modulesCount = mConstructions.Count;
-            for (int i = 0; i < modulesCount; ++i)
+            int constructionCount = mConstructions.Count;
+            for (int i = 0; i < constructionCount; ++i)
             {
-                Construction constructions = mConstructions[i];
-                if (constructions is Connection && constructions.isBuilt())
+                Construction construction = mConstructions[i];
+                if (construction is Connection && construction.isBuilt())
                 {
                     return true;
                 }
