@@ -164,7 +164,7 @@ namespace Planetbase
                     floorCollider.size = new Vector3(mRadius * 2.0f, FloorHeight, mLength);
 
                     mObjectTranslucent = createCorridorObject(opaqueAllPrefab, mModel, "DomeTranslucent", Vector3.zero, Vector3.zero, new Vector3(1, 1, mLength / ModelLength));
-                    Material translucentMaterial = (Material)Object.Instantiate(ResourceList.getInstance().Materials.CorridorTranslucent);
+                    Material translucentMaterial = Object.Instantiate(ResourceList.getInstance().Materials.CorridorTranslucent);
                     Vector2 textureScale = new Vector2(1, modelCount);
                     translucentMaterial.mainTextureScale = textureScale;
                     translucentMaterial.SetTextureScale(ShaderProperty.NormalTexName, textureScale);
@@ -378,7 +378,7 @@ namespace Planetbase
         // Create an object, parent it, make its positions and rotation local and rename it
         private GameObject createCorridorObject(GameObject prefab, GameObject parent, string tag, Vector3 localPosition, Vector3 localRotation, Vector3 localScale)
         {
-            GameObject corridor = (GameObject)Object.Instantiate(prefab);
+            GameObject corridor = Object.Instantiate(prefab);
             corridor.transform.parent = parent.transform;
             corridor.transform.localPosition = localPosition;
             corridor.transform.localRotation = Quaternion.Euler(localRotation);
@@ -687,7 +687,7 @@ namespace Planetbase
             int stepCount = 2 + (int)mLength;
             for (int i = 0; i <= stepCount; ++i)
             {
-                float t = (float)i / (float)stepCount;
+                float t = (float)i / stepCount;
                 Vector3 position = start + forward * t * mLength;
                 if (blocked)
                 {
