@@ -667,10 +667,8 @@ namespace Planetbase
             float magn = Vector3.Dot(position - connectPosition, forward);
             if (magn > 0 && magn < mLength)
             {
-                float distance;
                 Vector3 vec = (connectPosition + forward * magn) - position;
-                distance = vec.magnitude;
-                return distance;
+                return vec.magnitude;
             }
             else
             {
