@@ -815,7 +815,7 @@ namespace Planetbase
 
         public int getSizeIndex()
         {
-            return Mathf.Min(Mathf.Min(getModule1().getSizeIndex(), getModule2().getSizeIndex()), 2);
+            return Mathf.Min(Mathf.Min(getModule1().getSizeIndex(), getModule2().getSizeIndex()), MaxSizeIndex);
         }
 
         public override Vector3 getRandomWalkablePosition()
