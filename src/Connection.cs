@@ -150,7 +150,7 @@ namespace Planetbase
                     mObjectFloor.GetComponent<Renderer>().shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
 
                     mObjectBase = createCorridorObject(domeTiles, baseMaterial, "DomeBase", mModel, "CorridorBase", 12);
-                    mObjectOpaque = createCorridorObject(opaqueTiles, opaqueMaterial, "DomeOpaque", mModel, "CorridorOpaque", 11);
+                    mObjectOpaque = createCorridorObject(opaqueTiles, opaqueMaterial, "DomeOpaque", mModel, "CorridorOpaque", Layers.Constructions);
 
                     GameObject doorPrefab = ResourceList.getInstance().PrefabCorridorDoor;
                     mLocks[0] = createCorridorObject(doorPrefab, mModel, "Untagged", opaqueLeftPosition, opaqueRotation);
@@ -170,7 +170,7 @@ namespace Planetbase
                     translucentMaterial.SetTextureScale(ShaderProperty.NormalTexName, textureScale);
                     translucentMaterial.SetTextureScale(ShaderProperty.OpacityTexName, textureScale);
                     mObjectTranslucent.setMaterialRecursive(translucentMaterial, false);
-                    mObjectTranslucent.layer = 11;
+                    mObjectTranslucent.layer = Layers.Constructions;
                 }
             }
             else
@@ -292,11 +292,11 @@ namespace Planetbase
             }
 
             Material cableFloorMaterial = ResourceList.getInstance().Materials.Cable;
-            mObjectFloor = createCorridorObject(floorTiles, cableFloorMaterial, "DomeFloor", mModel, "Cable", 11);
+            mObjectFloor = createCorridorObject(floorTiles, cableFloorMaterial, "DomeFloor", mModel, "Cable", Layers.Constructions);
             mObjectFloor.AddComponent<BoxCollider>();
             
             Material cableBaseMaterial = ResourceList.getInstance().Materials.Cable;
-            mObjectBase = createCorridorObject(cableJointTiles, cableBaseMaterial, "DomeBase", mModel, "CableJoints", 11);
+            mObjectBase = createCorridorObject(cableJointTiles, cableBaseMaterial, "DomeBase", mModel, "CableJoints", Layers.Constructions);
         }
 
         private CombineInstance createCableJoint(GameObject prefab, Vector3 refPosition, Vector3 refDirection, Vector3 pos, Vector3 worldPos)
@@ -382,7 +382,7 @@ namespace Planetbase
             corridor.transform.parent = parent.transform;
             corridor.transform.localPosition = localPosition;
             corridor.transform.localRotation = Quaternion.Euler(localRotation);
-            corridor.layer = 11;
+            corridor.layer = Layers.Constructions;
             if (localScale != new Vector3())
             {
                 corridor.transform.localScale = localScale;
