@@ -457,12 +457,12 @@ namespace Planetbase
 				Vector3 startPoint2 = startPoint + forward - right;
 				Vector3 endPoint2 = endPoint - forward - right;
 
-				NavigationNode module1PrimaryNavigationNode1 = module1.findClosestNavigationNode(startPoint1);
+				NavigationNode module1PrimaryNavigationNode = module1.findClosestNavigationNode(startPoint1);
 				NavigationNode module1SecondaryNavigationNode = module1.findClosestNavigationNode(startPoint2);
-				NavigationNode module2PrimaryNavigationNode1 = module2.findClosestNavigationNode(endPoint1);
-				NavigationNode module2PrimaryNavigationNode2 = module2.findClosestNavigationNode(endPoint2);
+				NavigationNode module2PrimaryNavigationNode = module2.findClosestNavigationNode(endPoint1);
+				NavigationNode module2SecondaryNavigationNode = module2.findClosestNavigationNode(endPoint2);
 
-				if (module1PrimaryNavigationNode1 != null && module2PrimaryNavigationNode1 != null)
+				if (module1PrimaryNavigationNode != null && module2PrimaryNavigationNode != null)
 				{
 					// Create nodes
 					addNode(startPoint1);
@@ -475,9 +475,9 @@ namespace Planetbase
 					addNode(endPoint - forward * 3 - right);
 
 					// Link
-					NavigationNode.link(module1PrimaryNavigationNode1, mNavigationNodes[0]);
-					NavigationNode.link(module1PrimaryNavigationNode1, mNavigationNodes[4]);
-					if (module1PrimaryNavigationNode1 != module1SecondaryNavigationNode && module1SecondaryNavigationNode != null)
+					NavigationNode.link(module1PrimaryNavigationNode, mNavigationNodes[0]);
+					NavigationNode.link(module1PrimaryNavigationNode, mNavigationNodes[4]);
+					if (module1PrimaryNavigationNode != module1SecondaryNavigationNode && module1SecondaryNavigationNode != null)
 					{
 						NavigationNode.link(module1SecondaryNavigationNode, mNavigationNodes[0]);
 						NavigationNode.link(module1SecondaryNavigationNode, mNavigationNodes[4]);
@@ -498,12 +498,12 @@ namespace Planetbase
 					NavigationNode.linkOneWay(mNavigationNodes[7], mNavigationNodes[6]);
 
 					// Link module2 nodes
-					NavigationNode.link(mNavigationNodes[1], module2PrimaryNavigationNode1);
-					NavigationNode.link(mNavigationNodes[5], module2PrimaryNavigationNode1);
-					if (module2PrimaryNavigationNode1 != module2PrimaryNavigationNode2 && module2PrimaryNavigationNode2 != null)
+					NavigationNode.link(mNavigationNodes[1], module2PrimaryNavigationNode);
+					NavigationNode.link(mNavigationNodes[5], module2PrimaryNavigationNode);
+					if (module2PrimaryNavigationNode != module2SecondaryNavigationNode && module2SecondaryNavigationNode != null)
 					{
-						NavigationNode.link(mNavigationNodes[1], module2PrimaryNavigationNode2);
-						NavigationNode.link(mNavigationNodes[5], module2PrimaryNavigationNode2);
+						NavigationNode.link(mNavigationNodes[1], module2SecondaryNavigationNode);
+						NavigationNode.link(mNavigationNodes[5], module2SecondaryNavigationNode);
 					}
 				}
 			}
