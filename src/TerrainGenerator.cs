@@ -224,7 +224,7 @@ namespace Planetbase
 						var renderer = backdrop.GetComponent< Renderer >();
 						if( null == mBackdropMaterial )
 						{
-							mBackdropMaterial = GameObject.Instantiate( renderer.sharedMaterial ) as Material;
+							mBackdropMaterial = GameObject.Instantiate( renderer.sharedMaterial );
 						}
 
 						renderer.sharedMaterial = mBackdropMaterial;
@@ -286,7 +286,7 @@ namespace Planetbase
 
 			var settings = ExtraQualitySettings.getQualityLevelSettings();
 
-			var material = GameObject.Instantiate( ResourceList.getInstance().Materials.Terrain ) as Material;
+			var material = GameObject.Instantiate( ResourceList.getInstance().Materials.Terrain );
 			for( var i = 0; i < terrainSize; i++ )
 			{
 				for( var j = 0; j < terrainSize; j++ )
