@@ -103,9 +103,9 @@ namespace Planetbase
 			if( (mLastCameraPosition - position).sqrMagnitude > 10f*10f || Vector3.Dot( direction, mLastCameraDirection ) < 0.984f )
 			{
 				var camera = CameraManager.getInstance().getCamera().GetComponent< UnityEngine.Camera >();
-				for( var i = 0; i < 4; ++i )
+				for( var i = 0; i < PatchCountX; ++i )
 				{
-					for( var j = 0; j < 4; ++j )
+					for( var j = 0; j < PatchCountX; ++j )
 					{
 						var terrain = mTerrainGrid[ i, j ];
 
@@ -202,7 +202,7 @@ namespace Planetbase
 
 			if( null != backdrops )
 			{
-				for( var layerIndex = 0; layerIndex < 3; ++layerIndex )
+				for( var layerIndex = 0; layerIndex < BackdropLayers; ++layerIndex )
 				{
 					var backdropDistance = Mathf.Lerp( BackdropCloseDistance, BackdropFarDistance, layerIndex/2f );
 					var startingAngle = Random.Range( 0f, Mathf.PI*2f );
