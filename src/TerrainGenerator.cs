@@ -259,8 +259,8 @@ namespace Planetbase
 				splatMaps[ i ].texture = terrainPlanet.loadTexture( (Planet.TerrainTexture)i );
 				splatMaps[ i ].normalMap = terrainPlanet.loadNormalMap( (Planet.TerrainTexture)i );
 
-				var TerrainTileSize = Singleton< EnvironmentManager >.getInstance().getTerrainTileSize();
-				splatMaps[ i ].tileSize = new Vector2( TerrainTileSize, TerrainTileSize );
+				var terrainTileSize = Singleton< EnvironmentManager >.getInstance().getTerrainTileSize();
+				splatMaps[ i ].tileSize = new Vector2( terrainTileSize, terrainTileSize );
 			}
 
 			// Foliage
@@ -676,17 +676,17 @@ namespace Planetbase
 
 		private void clearRocks( Vector3 position, float radius )
 		{
-			for( int i = mRocks.transform.childCount, j = 0; j < i; j++ )
+			for( int count = mRocks.transform.childCount, i = 0; i < count; i++ )
 			{
-				var child = mRocks.transform.GetChild( j ).gameObject;
+				var child = mRocks.transform.GetChild( i ).gameObject;
 
 				var bounds = getRockBounds( child );
 				var maxRadiusSize = bounds.extents.x + 2f;
-				var collisionDistance = radius*radius + maxRadiusSize*maxRadiusSize + 2*maxRadiusSize*radius;
+				var sqrCollisionDistance = radius*radius + maxRadiusSize*maxRadiusSize + 2*maxRadiusSize*radius;
 				if( child.activeSelf )
 				{
-					var distance = child.transform.position - position;
-					if( distance.sqrMagnitude < collisionDistance )
+					var offset = child.transform.position - position;
+					if( offset.sqrMagnitude < sqrCollisionDistance )
 					{
 						child.SetActive( false );
 
@@ -931,8 +931,8 @@ namespace Planetbase
 			var planetDefinition = PlanetManager.getCurrentPlanet().getDefinition();
 			if( planetDefinition.CraterDensity > 0f )
 			{
-				var noCraters = ( int )( planetDefinition.CraterDensity*100f );
-				for( var i = 0; i < noCraters; i++ )
+				var craterCount = ( int )( planetDefinition.CraterDensity*100f );
+				for( var i = 0; i < craterCount; i++ )
 				{
 					generateCrater( new Vector2( Random.Range( 0, TotalSize ), Random.Range( 0, TotalSize ) ), Random.Range( 20, 80f ), Random.Range( 0.05f, 0.07f ) );
 				}
