@@ -10,7 +10,7 @@ public class ParticleManager : Singleton<ParticleManager>
 
     public ParticleSystemData create(GameObject prefab)
     {
-        GameObject instance = Object.Instantiate(prefab) as GameObject;
+        GameObject instance = Object.Instantiate(prefab);
         ParticleSystemData particleSystemData = new ParticleSystemData(instance);
         mParticleSystems.Add(particleSystemData);
         return particleSystemData;
