@@ -29,10 +29,9 @@ public static class MathUtil
 
 	public static Vector3 flatDirection( this Vector3 direction )
 	{
-		Vector3 flatDirection = new Vector3( direction.x, 0.0f, direction.z );
 		// A purely vertical input flattens to zero length, and normalized then returns the zero
 		// vector.
-		return flatDirection.normalized;
+		return new Vector3( direction.x, 0.0f, direction.z ).normalized;
 	}
 
 	public static Vector3 Rounded( this Vector3 v )
