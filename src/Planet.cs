@@ -17,7 +17,7 @@ namespace Planetbase
 			High
 		}
 
-		// In the order of mTexures.
+		// In the order of mTextures.
 		public enum TerrainTexture
 		{
 			Flat1,
@@ -37,7 +37,7 @@ namespace Planetbase
 		protected Quantity mSolarFlareRisk;
 		protected Quantity mMeteorRisk;
 		protected int mMilestonesToUnlock;
-		protected string[] mTexures;
+		protected string[] mTextures;
 		protected char mLetter;
 		protected float mIntruderMinPrestige;
 		protected int mInitialMusicTrack;
@@ -176,12 +176,12 @@ namespace Planetbase
 
 		public Texture2D loadTexture(TerrainTexture texture)
 		{
-			return ResourceList.loadTexture(mTexures[(int)texture]);
+			return ResourceList.loadTexture(mTextures[(int)texture]);
 		}
 
 		public Texture2D loadNormalMap(TerrainTexture texture)
 		{
-			return ResourceList.loadTexture(mTexures[(int)texture] + "_normal");
+			return ResourceList.loadTexture(mTextures[(int)texture] + "_normal");
 		}
 	}
 }

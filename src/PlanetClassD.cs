@@ -41,7 +41,7 @@ namespace Planetbase
 
             // The order is two flat textures, then slope, then foundations, the same order the
             // other planet classes use.
-            mTexures = new string[]
+            mTextures = new string[]
             {
                 "Terrain/Planet1/flat1",
                 "Terrain/Planet1/flat2",

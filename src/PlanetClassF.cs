@@ -37,7 +37,7 @@ namespace Planetbase
             addStartingResource<Spares>(10);
             addStartingResource<MedicalSupplies>(5);
 
-            mTexures = new string[]
+            mTextures = new string[]
             {
                 "Terrain/Planet2/flat1",
                 "Terrain/Planet2/flat2",

@@ -35,7 +35,7 @@ namespace Planetbase
             addStartingResource<Spares>(5);
             addStartingResource<MedicalSupplies>(5);
 
-            mTexures = new string[]
+            mTextures = new string[]
             {
                 "Terrain/Planet3/flat1",
                 "Terrain/Planet3/flat2",
