@@ -909,9 +909,9 @@ namespace Planetbase
             }
         }
 
-        private void consumeResources(Recipe recipee)
+        private void consumeResources(Recipe recipe)
         {
-            ResourceSubtype[] ingredients = recipee.getIngredients();
+            ResourceSubtype[] ingredients = recipe.getIngredients();
             for (int i = 0, c = ingredients.Length; i < c; ++i)
             {
                 Resource resource = mResourceContainer.remove(ingredients[i]);
@@ -932,12 +932,12 @@ namespace Planetbase
             List<ProductionItem> production = mComponentType.getProduction();
             List<ResourceType> resourceConsumption = mComponentType.getResourceConsumption();
 
-            Recipe recipee = findRecipee();
-            if (recipee != null)
+            Recipe recipe = findRecipe();
+            if (recipe != null)
             {
-                if (recipee.getIngredients()[0] != ResourceSubtype.Generic)
+                if (recipe.getIngredients()[0] != ResourceSubtype.Generic)
                 {
-                    consumeResources(recipee);
+                    consumeResources(recipe);
                 }
                 else
                 {
@@ -945,10 +945,10 @@ namespace Planetbase
                 }
 
                 // create multiple meals
-                int mealCount = Mathf.Max(recipee.getIngredients().Length, 1);
+                int mealCount = Mathf.Max(recipe.getIngredients().Length, 1);
                 for (int i = 0; i < mealCount; ++i)
                 {
-                    produceResource(production[0].getResourceType(), recipee.getMeal(), shouldEmbedProduction());
+                    produceResource(production[0].getResourceType(), recipe.getMeal(), shouldEmbedProduction());
                 }
             }
             else
@@ -986,7 +986,7 @@ namespace Planetbase
             }
         }
 
-        private Recipe findRecipee()
+        private Recipe findRecipe()
         {
             List<Recipe> recipes = mComponentType.getRecipes();
             if (recipes != null)
