@@ -1163,7 +1163,7 @@ namespace Planetbase
 
         public float getStorageRatio()
         {
-            return mResourceContainer != null ? mResourceContainer.getStoragetRatio() : 1.0f;
+            return mResourceContainer != null ? mResourceContainer.getStorageRatio() : 1.0f;
         }
         #endregion
 

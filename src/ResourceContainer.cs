@@ -135,7 +135,7 @@ namespace Planetbase
 			return mResources.Count < mCapacity;
 		}
 
-		public float getStoragetRatio()
+		public float getStorageRatio()
 		{
 			return (float)mResources.Count / mCapacity;
 		}
